@@ -264,7 +264,7 @@ public class Bejeweled : GuiManager {
 					Rect rect = new Rect(jewel.GetPosX(), jewel.GetPosY(), jewel.GetWidth(), jewel.GetHeight());
 					Texture2D image = jewelImages[(int)jewel.GetJewelType()];
 					
-					if (playerScript.GetState() == HackerStateEnum.ConnectedToModem
+					if (playerScript.GetState() == HackerStateEnum.Harvesting
 							|| playerScript.GetState() == HackerStateEnum.HFighting 
 							|| playerScript.GetState() == HackerStateEnum.UnderFire 
 							|| isLeaving) {

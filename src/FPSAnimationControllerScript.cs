@@ -14,10 +14,10 @@ public class FPSAnimationControllerScript : MonoBehaviour {
 		
 		//get our fps weapon anim script
 		myWeaponAnimScripts = gameObject.GetComponentsInChildren<FPSWeaponAnimScript>();
-		// Starts with the smg active; the animation script assigned in the inspector must not be
+		// Starts with the pistol active; the animation script assigned in the inspector must not be
 		// null, because it is disabled first.
 		foreach (FPSWeaponAnimScript w in myWeaponAnimScripts) {
-			if (w.myWeapon == NetworkFPSPlayerScript.Weapon.smg) {
+			if (w.myWeapon == NetworkFPSPlayerScript.Weapon.Pistol) {
 				myWeaponAnimScript.DisableAnim();
 				myWeaponAnimScript = w;
 				myWeaponAnimScript.EnableAnim();

@@ -122,7 +122,7 @@ public class HarvestingState : HackerState
 				{
 					// The level rises before ResetTimer, and LevelingState times its length from
 					// that reset.
-					playerScript.ApplyStopTimeItem(playerScript.LevelingLength);
+					playerScript.ApplyStopTimeItem((float)playerScript.LevelingLength);
 					playerScript.SetLevel(playerScript.GetLevel() + 1);
 
 					playerScript.ResetTimer();

@@ -3,7 +3,7 @@ using UnityEngine;
 public class MiniMapElement:MonoBehaviour
 {
 	public Team team = Team.None;
-	public MiniMap2D.MiniMapDisplayType miniMapDisplayType=MiniMap2D.MiniMapDisplayType.Dynamic; 
+	public MiniMap2D.MiniMapDisplayType miniMapDisplayType=MiniMap2D.MiniMapDisplayType.Unknown; 
 	public Texture2D redTeamTexture=null;
 	public Texture2D blueTeamTexture=null;
 	public Texture2D noTeamTexture=null;

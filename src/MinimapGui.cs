@@ -288,12 +288,12 @@ public class MinimapGui : GuiManager
 				{
 					// This 256-pixel image is offset by only 64 from the box corner, so it is not
 					// centred on the node.
-					UnityEngine.Rect baseRect = new UnityEngine.Rect(positionOnMapX - (64), positionOnMapY - (64), 256, 256);
+					baseRect = new UnityEngine.Rect(positionOnMapX - (64), positionOnMapY - (64), 256, 256);
 					UnityEngine.GUI.Label(baseRect, RedBaseLegendImage);
 				}
 				else if (baseTeam == Team.Blue)
 				{
-					UnityEngine.Rect baseRect = new UnityEngine.Rect(positionOnMapX - (64), positionOnMapY - (64), 256, 256);
+					baseRect = new UnityEngine.Rect(positionOnMapX - (64), positionOnMapY - (64), 256, 256);
 					UnityEngine.GUI.Label(baseRect, BlueBaseLegendImage);
 				}
 

@@ -231,7 +231,7 @@ public class NetworkMainGameStart : MonoBehaviour
 			if(playerNode != null) // sanity check
 			{
 				GameMode gameMode = playerNode.GetGameMode();
-				if(gameMode == GameMode.FPSPlayer)
+				if(gameMode == GameMode.FPS)
 				{
 					Transform spawnpoint;
 					if(playerNode.GetTeam() == Team.Red)

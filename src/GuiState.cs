@@ -1,0 +1,6 @@
+public enum GuiState
+{
+	Normal,
+	Hover,
+	Pressed
+}

@@ -1,0 +1,9 @@
+public enum HackerStateEnum
+{
+	Harvesting,
+	LoggedOut,
+	UnderFire,
+	HFighting,
+	Booted,
+	Leveling
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public interface ICanBeTurretTargeted
+{
+	Transform TurretTargetTransform();
+	Team TurretTargetTeam();
+}

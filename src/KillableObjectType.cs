@@ -1,0 +1,11 @@
+public enum KillableObjectType
+{
+	FriendlyFPS,
+	EnemyFPS,
+	FriendlyRacer,
+	EnemyRacer,
+	FriendlyPuzzle,
+	EnemyPuzzle,
+	FriendlyTurret,
+	EnemyTurret
+}

@@ -1,0 +1,7 @@
+public enum Team
+{
+	None,
+	Red,
+	Blue,
+	Neutral
+}

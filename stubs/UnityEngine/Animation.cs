@@ -1,0 +1,214 @@
+// Stand-in for the game engine (UnityEngine): Animation with named states the host registers, AnimationState, AnimationClip; nothing is animated; not the engine's code.
+using System.Collections;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+	public class AnimationClip : Object
+	{
+		public float length = 1;
+		public WrapMode wrapMode;
+	}
+
+	public class AnimationState
+	{
+		public string name;
+		public AnimationClip clip;
+		public WrapMode wrapMode;
+		public float speed = 1;
+		public float weight;
+		public int layer;
+		public AnimationBlendMode blendMode;
+		public bool enabled;
+		public float time;
+		public readonly List<Transform> MixingTransforms = new List<Transform>();
+
+		public float length { get { return clip == null ? 0 : clip.length; } }
+
+		public float normalizedSpeed
+		{
+			get { return length > 0 ? speed / length : speed; }
+			set { speed = length > 0 ? value * length : value; }
+		}
+
+		public float normalizedTime
+		{
+			get { return length > 0 ? time / length : 0; }
+			set { time = value * length; }
+		}
+
+		public void AddMixingTransform(Transform mix)
+		{
+			AddMixingTransform(mix, true);
+		}
+
+		public void AddMixingTransform(Transform mix, bool recursive)
+		{
+			if (!MixingTransforms.Contains(mix))
+			{
+				MixingTransforms.Add(mix);
+			}
+		}
+
+		public void RemoveMixingTransform(Transform mix)
+		{
+			MixingTransforms.Remove(mix);
+		}
+	}
+
+	public class Animation : Behaviour, IEnumerable
+	{
+		readonly List<AnimationState> States = new List<AnimationState>();
+		public AnimationClip clip;
+		public bool playAutomatically = true;
+		public WrapMode wrapMode;
+
+		public string Playing { get; private set; }
+
+		public AnimationState this[string name]
+		{
+			get { return States.Find(s => s.name == name); }
+		}
+
+		public int GetClipCount()
+		{
+			return States.Count;
+		}
+
+		public void AddClip(AnimationClip clip, string newName)
+		{
+			RemoveClip(newName);
+			States.Add(new AnimationState { name = newName, clip = clip, wrapMode = clip != null ? clip.wrapMode : wrapMode });
+			if (this.clip == null)
+			{
+				this.clip = clip;
+			}
+		}
+
+		public AnimationClip GetClip(string name)
+		{
+			AnimationState s = this[name];
+			return s == null ? null : s.clip;
+		}
+
+		public void RemoveClip(string clipName)
+		{
+			States.RemoveAll(s => s.name == clipName);
+		}
+
+		public bool isPlaying
+		{
+			get { return States.Exists(s => s.enabled); }
+		}
+
+		public bool IsPlaying(string name)
+		{
+			AnimationState s = this[name];
+			return s != null && s.enabled;
+		}
+
+		public bool Play()
+		{
+			AnimationState s = clip == null ? null : States.Find(x => x.clip == clip);
+			return s != null && Play(s.name, PlayMode.StopSameLayer);
+		}
+
+		public bool Play(string animation)
+		{
+			return Play(animation, PlayMode.StopSameLayer);
+		}
+
+		public bool Play(string animation, PlayMode mode)
+		{
+			AnimationState target = this[animation];
+			if (target == null)
+			{
+				return false;
+			}
+			foreach (AnimationState s in States)
+			{
+				if (s != target && (mode == PlayMode.StopAll || s.layer == target.layer))
+				{
+					Halt(s);
+				}
+			}
+			if (!target.enabled)
+			{
+				target.time = 0;
+			}
+			target.enabled = true;
+			target.weight = 1;
+			Playing = animation;
+			return true;
+		}
+
+		public void CrossFade(string animation)
+		{
+			Play(animation, PlayMode.StopSameLayer);
+		}
+
+		public void CrossFade(string animation, float fadeLength)
+		{
+			Play(animation, PlayMode.StopSameLayer);
+		}
+
+		public void CrossFade(string animation, float fadeLength, PlayMode mode)
+		{
+			Play(animation, mode);
+		}
+
+		public void Blend(string animation)
+		{
+			Blend(animation, 1);
+		}
+
+		public void Blend(string animation, float targetWeight)
+		{
+			AnimationState s = this[animation];
+			if (s != null)
+			{
+				s.enabled = true;
+				s.weight = targetWeight;
+			}
+		}
+
+		public void Stop()
+		{
+			States.ForEach(Halt);
+			Playing = null;
+		}
+
+		public void Stop(string name)
+		{
+			AnimationState s = this[name];
+			if (s != null)
+			{
+				Halt(s);
+			}
+			if (Playing == name)
+			{
+				Playing = null;
+			}
+		}
+
+		static void Halt(AnimationState s)
+		{
+			s.enabled = false;
+			s.weight = 0;
+			s.time = 0;
+		}
+
+		public void Rewind()
+		{
+			foreach (AnimationState s in States)
+			{
+				s.time = 0;
+			}
+		}
+
+		public IEnumerator GetEnumerator()
+		{
+			return States.ToArray().GetEnumerator();
+		}
+	}
+}

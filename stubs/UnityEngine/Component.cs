@@ -1,0 +1,168 @@
+// Stand-in for the game engine (UnityEngine): Component and Behaviour; not the engine's code.
+using System;
+
+namespace UnityEngine
+{
+	public class Component : Object
+	{
+		internal GameObject owner;
+
+		public GameObject gameObject
+		{
+			get { return owner; }
+		}
+
+		public Transform transform
+		{
+			get { return owner?.transform; }
+		}
+
+		public override string name
+		{
+			get { return owner != null ? owner.name : base.name; }
+			set
+			{
+				if (owner != null)
+					owner.name = value;
+				else
+					base.name = value;
+			}
+		}
+
+		public string tag
+		{
+			get { return owner.tag; }
+			set { owner.tag = value; }
+		}
+
+		public bool CompareTag(string tag)
+		{
+			return owner.tag == tag;
+		}
+
+		public Component GetComponent(Type type)
+		{
+			return owner.GetComponent(type);
+		}
+
+		public T GetComponent<T>()
+		{
+			return owner.GetComponent<T>();
+		}
+
+		public Component GetComponent(string type)
+		{
+			return owner.GetComponent(type);
+		}
+
+		public Component[] GetComponents(Type type)
+		{
+			return owner.GetComponents(type);
+		}
+
+		public T[] GetComponents<T>()
+		{
+			return owner.GetComponents<T>();
+		}
+
+		public Component GetComponentInChildren(Type type)
+		{
+			return owner.GetComponentInChildren(type);
+		}
+
+		public T GetComponentInChildren<T>()
+		{
+			return owner.GetComponentInChildren<T>();
+		}
+
+		public Component[] GetComponentsInChildren(Type type, bool includeInactive = false)
+		{
+			return owner.GetComponentsInChildren(type, includeInactive);
+		}
+
+		public T[] GetComponentsInChildren<T>(bool includeInactive = false)
+		{
+			return owner.GetComponentsInChildren<T>(includeInactive);
+		}
+
+		public void SendMessage(string methodName)
+		{
+			owner.SendMessage(methodName);
+		}
+
+		public void SendMessage(string methodName, object value)
+		{
+			owner.SendMessage(methodName, value);
+		}
+
+		public void SendMessage(string methodName, SendMessageOptions options)
+		{
+			owner.SendMessage(methodName, options);
+		}
+
+		public void SendMessage(string methodName, object value, SendMessageOptions options)
+		{
+			owner.SendMessage(methodName, value, options);
+		}
+
+		public void SendMessageUpwards(string methodName)
+		{
+			owner.SendMessageUpwards(methodName);
+		}
+
+		public void SendMessageUpwards(string methodName, SendMessageOptions options)
+		{
+			owner.SendMessageUpwards(methodName, options);
+		}
+
+		public void BroadcastMessage(string methodName)
+		{
+			owner.BroadcastMessage(methodName);
+		}
+
+		public void BroadcastMessage(string methodName, SendMessageOptions options)
+		{
+			owner.BroadcastMessage(methodName, options);
+		}
+
+		public NetworkView networkView
+		{
+			get { return owner.networkView; }
+		}
+
+		public Rigidbody rigidbody
+		{
+			get { return owner.rigidbody; }
+		}
+
+		public Collider collider
+		{
+			get { return owner.collider; }
+		}
+
+		public Renderer renderer
+		{
+			get { return owner.renderer; }
+		}
+
+		public Animation animation
+		{
+			get { return owner.animation; }
+		}
+
+		public Camera camera
+		{
+			get { return owner.camera; }
+		}
+
+		public Light light
+		{
+			get { return owner.light; }
+		}
+	}
+
+	public class Behaviour : Component
+	{
+		public bool enabled = true;
+	}
+}

@@ -1,0 +1,29 @@
+// Stand-in for the game engine (UnityEngine): RaycastHit; not the engine's code.
+namespace UnityEngine
+{
+	public struct RaycastHit
+	{
+		public Vector3 point;
+		public Vector3 normal;
+		public float distance;
+		public Collider collider;
+
+		public Rigidbody rigidbody
+		{
+			get { return collider != null ? collider.attachedRigidbody : null; }
+		}
+
+		public Transform transform
+		{
+			get
+			{
+				if (collider == null)
+				{
+					return null;
+				}
+				Rigidbody body = collider.attachedRigidbody;
+				return body != null ? body.transform : collider.transform;
+			}
+		}
+	}
+}
