@@ -15,6 +15,9 @@ public class GameHost
 
 	public GameHost(int seed = 1)
 	{
+		Peer.All.Clear();
+		Peer.NetworkTime = 0;
+		NetworkMainGameStart.isAllPlayersReady = false;
 		Levels.Register();
 		UnityEngine.Random.InitState(seed);
 	}

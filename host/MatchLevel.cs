@@ -331,6 +331,9 @@ public static partial class MatchLevel
 		ai.rotationSpeedIncreasePerLevel = 0.5f;
 		ai.maxHealthIncreasePerLevel = 20;
 		ai.baseDamage = 5;
+		// Unlocked for both teams: whichever team's hacker holds the node gets the turret active.
+		ai.isUnlockedForRed = true;
+		ai.isUnlockedForBlue = true;
 
 		weaponRangeVisualizer range = turret.AddComponent<weaponRangeVisualizer>();
 		range.drawGizmos = true;
