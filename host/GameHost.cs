@@ -100,9 +100,9 @@ public class GameHost
 				}
 				break;
 			case "hold":
-				if (words.Length == 4 && peer != null && TryNumber(words[3], out a))
+				if (words.Length >= 4 && peer != null && TryNumber(words[words.Length - 1], out a))
 				{
-					peer.Axes[words[2]] = a;
+					peer.Axes[string.Join(" ", words, 2, words.Length - 3)] = a;
 					return true;
 				}
 				break;

@@ -78,4 +78,102 @@ public class SoldierTests
 		Assert.Equal("100", play.Draw("Bob", "SoldierHealthNormal_Blue").Text);
 		Assert.Equal("3", Soldier(play, "Bob", "Alice").GetPlayerNamePlateData());
 	}
+
+	static float Alpha(Transform t)
+	{
+		return t.GetComponentsInChildren<Renderer>().Select(r => r.material.color.a).Distinct().Single();
+	}
+
+	static void Place(Play play, string peer, NetworkFPSPlayerScript soldier, float z)
+	{
+		play[peer].Run(() => soldier.transform.position = new Vector3(0, 0, z));
+	}
+
+	[Fact]
+	public void J18_PileGivesAGlowingChargeTheEnemyGeneratorScoresItDyingDropsIt()
+	{
+		Play play = new Play("Alice", "Bob");
+		play.Lobby("Red FPS", "Blue FPS");
+		NetworkFPSPlayerScript alice = Soldier(play, "Alice", "Alice");
+		NetworkFPSPlayerScript aliceSeenByBob = Soldier(play, "Bob", "Alice");
+		play["Alice"].Axes["Vertical"] = 1;
+		play.Wait(1.5f);
+		Assert.Contains("[Alice] sound onChargeSound", play.Log);
+		Assert.NotNull(play.Draw("Alice", "SoldierChargeOn"));
+		Assert.Equal(1, Alpha(alice.transform.Find("PlayerCamera/Weapons")));
+		Assert.True(aliceSeenByBob.HasCharge());
+		Assert.Equal(1, Alpha(aliceSeenByBob.transform.Find("Model")));
+
+		Place(play, "Alice", alice, 56);
+		play.Wait(1);
+		Assert.Contains("[Alice] FPS charge hit Generator!", play.Log);
+		Assert.NotNull(play.Draw("Alice", "SoldierChargeOff"));
+		Assert.False(aliceSeenByBob.HasCharge());
+		Assert.Equal(0, Alpha(aliceSeenByBob.transform.Find("Model")));
+		Assert.Equal(0, Alpha(alice.transform.Find("PlayerCamera/Weapons")));
+		// 150 + 75 of the 300 points: the red bar is three quarters of 400 wide
+		Assert.Equal(300, play.Draw("Bob", "redGuiStyle").Rect.width);
+
+		Place(play, "Alice", alice, -24);
+		play.Wait(0.5f);
+		Assert.True(aliceSeenByBob.HasCharge());
+		play["Alice"].Axes["Vertical"] = 0;
+		play["Alice"].Run(() => alice.hp.ReceiveDamage(new DamageReceiverComponent.DamageInfo(200, null)));
+		play.Wait(0.1f);
+		Assert.NotNull(play.Draw("Alice", "SoldierChargeOff"));
+		Assert.False(aliceSeenByBob.HasCharge());
+		Assert.Equal(0, Alpha(aliceSeenByBob.transform.Find("Model")));
+	}
+
+	[Fact]
+	public void J19_SoldierRidesATeammatesCarAsGunnerJumpsOffAndDiesWithIt()
+	{
+		Play play = new Play("Alice", "Bob");
+		play.Lobby("Red FPS", "Red Racer");
+		NetworkFPSPlayerScript alice = Soldier(play, "Alice", "Alice");
+		NetworkFPSPlayerScript aliceSeenByBob = Soldier(play, "Bob", "Alice");
+		NetworkRacerPlayerScript car = play.Find<NetworkRacerPlayerScript>("Bob");
+		NetworkRacerPlayerScript carSeenByAlice = play.Find<NetworkRacerPlayerScript>("Alice");
+		play["Alice"].Axes["Horizontal"] = 1;
+		play.Wait(3.2f);
+		play["Alice"].Axes["Horizontal"] = 0;
+		Assert.Equal(carSeenByAlice.transform.Find("Racer_PassengerSeat"), alice.transform.parent);
+		Assert.False(alice.GetComponent<FPS_Walker_CS>().enabled);
+		Assert.True(aliceSeenByBob.isPassenger);
+		Assert.All(aliceSeenByBob.transform.Find("Model").GetComponentsInChildren<Renderer>(), r => Assert.False(r.enabled));
+		Assert.True(car.isCarFull && carSeenByAlice.isCarFull);
+		PassengerTurretControlScript turret = car.GetComponentInChildren<PassengerTurretControlScript>();
+		Assert.True(turret.enabled);
+		Quaternion aim = turret.transform.localRotation;
+		play["Alice"].Axes["Mouse X"] = 1;
+		play.Wait(0.5f);
+		play["Alice"].Axes["Mouse X"] = 0;
+		play.Wait(0.2f);
+		// the turret's yaw is the soldier's: 0.5 s of Mouse X at sensitivity 3
+		Assert.Equal(75, Quaternion.Angle(aim, turret.transform.localRotation), 1);
+
+		play["Alice"].Axes["Jump"] = 1;
+		play.Wait(0.1f);
+		play["Alice"].Axes["Jump"] = 0;
+		Assert.Null(alice.transform.parent);
+		Assert.True(alice.transform.position.y > 8);
+		Assert.Equal(FPS_PickMeUpScript.State.Ejecting, alice.GetComponentInChildren<FPS_PickMeUpScript>().myState);
+		Assert.True(alice.GetComponent<FPS_Walker_CS>().enabled);
+		play.Wait(0.1f);
+		Assert.False(car.isCarFull || carSeenByAlice.isCarFull || aliceSeenByBob.isPassenger);
+		play.Wait(2);
+		play["Alice"].Axes["Horizontal"] = 1;
+		play.Wait(0.6f);
+		play["Alice"].Axes["Horizontal"] = -1;
+		play.Wait(1);
+		play["Alice"].Axes["Horizontal"] = 0;
+		Assert.True(car.isCarFull);
+
+		play["Bob"].Run(() => car.hp.ReceiveDamage(new DamageReceiverComponent.DamageInfo(200, null)));
+		play.Wait(0.2f);
+		int index = play.Log.IndexOf("[Alice] DeathFromCar in NetworkFPSPlayerScript");
+		Assert.True(index > 0);
+		Assert.Contains("[Alice] calling RPC update health with current HP: 0", play.Log.Skip(index));
+		Assert.Null(alice.transform.parent);
+	}
 }
