@@ -187,7 +187,7 @@ public static partial class MatchLevel
 
 		GameObject camera = Obj("PlayerCamera", soldier.transform, new Vector3(0, 1.6f, 0));
 		camera.AddComponent<Camera>();
-		camera.AddComponent<MouseLook>().sensitivityX = 0;
+		camera.AddComponent<MouseLook>().axes = MouseLook.RotationAxes.MouseY;
 		Obj("Weapons", camera.transform, Vector3.zero);
 		FPS_Crosshair crosshair = Obj("FPS_Crosshair", camera.transform, Vector3.zero).AddComponent<FPS_Crosshair>();
 		crosshair.crosshairTexture = Tex("crosshairTexture", 32, 32);
@@ -204,7 +204,7 @@ public static partial class MatchLevel
 		player.endDamageBoostSound = Sound("endDamageBoostSound");
 
 		soldier.AddComponent<FPS_Walker_CS>();
-		soldier.AddComponent<MouseLook>().sensitivityY = 0;
+		soldier.AddComponent<MouseLook>().axes = MouseLook.RotationAxes.MouseX;
 		soldier.AddComponent<LockCursorScript>();
 		PlayerIcon(soldier, "soldier", MiniMap2D.MiniMapDisplayType.Soldier);
 		MissileTarget(soldier, Team.None, turretTarget);

@@ -3,11 +3,13 @@ using UnityEngine;
 
 /// <summary>
 /// Turns its transform from the mouse: Mouse X turns it about the vertical axis by sensitivityX,
-/// Mouse Y tilts it up and down by sensitivityY within minimumY..maximumY degrees. A sensitivity
-/// of 0 leaves that axis alone, so a body can take the turn and its camera the tilt.
+/// Mouse Y tilts it up and down by sensitivityY within minimumY..maximumY degrees. axes limits it
+/// to one of them, so a body can take the turn and its camera the tilt whatever the sensitivities.
 /// </summary>
 public class MouseLook : MonoBehaviour
 {
+	public enum RotationAxes { MouseXAndY = 0, MouseX = 1, MouseY = 2 }
+	public RotationAxes axes = RotationAxes.MouseXAndY;
 	public float sensitivityX = 3.0f;
 	public float sensitivityY = 3.0f;
 	public float minimumY = -60.0f;
@@ -15,8 +17,8 @@ public class MouseLook : MonoBehaviour
 
 	void Update()
 	{
-		float turn = Input.GetAxis("Mouse X") * sensitivityX;
-		float tilt = Input.GetAxis("Mouse Y") * sensitivityY;
+		float turn = axes == RotationAxes.MouseY ? 0 : Input.GetAxis("Mouse X") * sensitivityX;
+		float tilt = axes == RotationAxes.MouseX ? 0 : Input.GetAxis("Mouse Y") * sensitivityY;
 		if (turn == 0 && tilt == 0)
 		{
 			return;

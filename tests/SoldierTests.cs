@@ -176,4 +176,75 @@ public class SoldierTests
 		Assert.Contains("[Alice] calling RPC update health with current HP: 0", play.Log.Skip(index));
 		Assert.Null(alice.transform.parent);
 	}
+
+	static float Walked(Play play, string peer, NetworkFPSPlayerScript soldier, string axis, float seconds)
+	{
+		Vector3 from = soldier.transform.position;
+		play[peer].Axes[axis] = 1;
+		play.Wait(seconds);
+		play[peer].Axes[axis] = 0;
+		return Vector3.Distance(from, soldier.transform.position);
+	}
+
+	static float Turned(Play play, string peer, NetworkFPSPlayerScript soldier)
+	{
+		float from = soldier.transform.eulerAngles.y;
+		play[peer].Axes["Mouse X"] = 1;
+		play.Wait(0.02f);
+		play[peer].Axes["Mouse X"] = 0;
+		return Mathf.DeltaAngle(from, soldier.transform.eulerAngles.y);
+	}
+
+	[Fact]
+	public void J20_ElevatorJumpPadSensitivityBoostsAndChat()
+	{
+		Play play = new Play("Alice", "Bob");
+		play.Lobby("Red FPS", "Blue FPS");
+		NetworkFPSPlayerScript alice = Soldier(play, "Alice", "Alice");
+		play["Alice"].Axes["Horizontal"] = -1;
+		play.Wait(1);
+		play["Alice"].Axes["Horizontal"] = 0;
+		Assert.Equal("Elevator", alice.transform.parent.name);
+		Assert.True(Soldier(play, "Bob", "Alice").onElevator);
+		play.Wait(0.75f);
+		Assert.Equal(2, alice.transform.position.y, 0.1);
+		play.Wait(1.5f);
+		Assert.Equal(0, alice.transform.position.y, 0.1);
+
+		play["Alice"].Axes["Horizontal"] = -1;
+		play.Wait(1.5f);
+		play["Alice"].Axes["Horizontal"] = 0;
+		Assert.Contains("[Alice] sound launchSound", play.Log);
+		Assert.True(alice.transform.position.y > 4 && alice.transform.position.z > -26);
+		play.Wait(1.5f);
+		Assert.Equal(0, alice.transform.position.y, 0.1);
+
+		Assert.Equal(3, Turned(play, "Alice", alice), 2);
+		play["Alice"].PressKey(KeyCode.RightBracket);
+		play.Wait(0.04f);
+		Assert.Equal(3.5f, Turned(play, "Alice", alice), 2);
+		Assert.Equal(0, alice.cameraLocation.localEulerAngles.y);
+
+		play["Alice"].Run(() => alice.ApplySpeedBoost(2, 0.5f));
+		Assert.InRange(Walked(play, "Alice", alice, "Vertical", 0.25f), 2.8f, 3.1f);
+		play["Alice"].Run(() => alice.ApplyDamageBoost(3, 0.5f));
+		Network_Weapon pistol = alice.GetComponentInChildren<Network_Weapon>();
+		Assert.Equal(3, pistol.GetDamageMultiplier());
+		play.Wait(0.6f);
+		Assert.Contains("[Alice] sound endSpeedBoostSound", play.Log);
+		Assert.Contains("[Alice] sound endDamageBoostSound", play.Log);
+		Assert.Equal(1, pistol.GetDamageMultiplier());
+		Assert.InRange(Walked(play, "Alice", alice, "Vertical", 0.25f), 1.4f, 1.55f);
+
+		play["Alice"].Run(() => alice.OnUsingChat());
+		int sounds = play.Log.Count(l => l == "[Alice] sound PistolFireSound");
+		play["Alice"].Axes["Fire1"] = 1;
+		Assert.Equal(0, Walked(play, "Alice", alice, "Vertical", 0.25f));
+		Assert.Equal(0, Turned(play, "Alice", alice));
+		Assert.True(play["Alice"].ShowCursor);
+		Assert.Equal(sounds, play.Log.Count(l => l == "[Alice] sound PistolFireSound"));
+		play["Alice"].Run(() => alice.OnNotUsingChat());
+		Assert.InRange(Walked(play, "Alice", alice, "Vertical", 0.25f), 1.4f, 1.55f);
+		Assert.True(play.Log.Count(l => l == "[Alice] sound PistolFireSound") > sounds);
+	}
 }
