@@ -84,9 +84,9 @@ public class SoldierTests
 		return t.GetComponentsInChildren<Renderer>().Select(r => r.material.color.a).Distinct().Single();
 	}
 
-	static void Place(Play play, string peer, NetworkFPSPlayerScript soldier, float z)
+	static void Place(Play play, string peer, NetworkFPSPlayerScript soldier, float z, float x = 0)
 	{
-		play[peer].Run(() => soldier.transform.position = new Vector3(0, 0, z));
+		play[peer].Run(() => soldier.transform.position = new Vector3(x, 0, z));
 	}
 
 	[Fact]
@@ -115,7 +115,7 @@ public class SoldierTests
 		Assert.Equal(300, play.Draw("Bob", "redGuiStyle").Rect.width);
 
 		Place(play, "Alice", alice, -24);
-		play.Wait(0.5f);
+		play.Wait(1);
 		Assert.True(aliceSeenByBob.HasCharge());
 		play["Alice"].Axes["Vertical"] = 0;
 		play["Alice"].Run(() => alice.hp.ReceiveDamage(new DamageReceiverComponent.DamageInfo(200, null)));
@@ -177,10 +177,10 @@ public class SoldierTests
 		Assert.Null(alice.transform.parent);
 	}
 
-	static float Walked(Play play, string peer, NetworkFPSPlayerScript soldier, string axis, float seconds)
+	static float Walked(Play play, string peer, NetworkFPSPlayerScript soldier, string axis, float value, float seconds)
 	{
 		Vector3 from = soldier.transform.position;
-		play[peer].Axes[axis] = 1;
+		play[peer].Axes[axis] = value;
 		play.Wait(seconds);
 		play[peer].Axes[axis] = 0;
 		return Vector3.Distance(from, soldier.transform.position);
@@ -226,7 +226,7 @@ public class SoldierTests
 		Assert.Equal(0, alice.cameraLocation.localEulerAngles.y);
 
 		play["Alice"].Run(() => alice.ApplySpeedBoost(2, 0.5f));
-		Assert.InRange(Walked(play, "Alice", alice, "Vertical", 0.25f), 2.8f, 3.1f);
+		Assert.InRange(Walked(play, "Alice", alice, "Vertical", 1, 0.25f), 2.8f, 3.1f);
 		play["Alice"].Run(() => alice.ApplyDamageBoost(3, 0.5f));
 		Network_Weapon pistol = alice.GetComponentInChildren<Network_Weapon>();
 		Assert.Equal(3, pistol.GetDamageMultiplier());
@@ -234,17 +234,182 @@ public class SoldierTests
 		Assert.Contains("[Alice] sound endSpeedBoostSound", play.Log);
 		Assert.Contains("[Alice] sound endDamageBoostSound", play.Log);
 		Assert.Equal(1, pistol.GetDamageMultiplier());
-		Assert.InRange(Walked(play, "Alice", alice, "Vertical", 0.25f), 1.4f, 1.55f);
+		Assert.InRange(Walked(play, "Alice", alice, "Vertical", 1, 0.25f), 1.4f, 1.55f);
 
 		play["Alice"].Run(() => alice.OnUsingChat());
 		int sounds = play.Log.Count(l => l == "[Alice] sound PistolFireSound");
 		play["Alice"].Axes["Fire1"] = 1;
-		Assert.Equal(0, Walked(play, "Alice", alice, "Vertical", 0.25f));
+		Assert.Equal(0, Walked(play, "Alice", alice, "Vertical", 1, 0.25f));
 		Assert.Equal(0, Turned(play, "Alice", alice));
 		Assert.True(play["Alice"].ShowCursor);
 		Assert.Equal(sounds, play.Log.Count(l => l == "[Alice] sound PistolFireSound"));
 		play["Alice"].Run(() => alice.OnNotUsingChat());
-		Assert.InRange(Walked(play, "Alice", alice, "Vertical", 0.25f), 1.4f, 1.55f);
+		Assert.InRange(Walked(play, "Alice", alice, "Vertical", 1, 0.25f), 1.4f, 1.55f);
 		Assert.True(play.Log.Count(l => l == "[Alice] sound PistolFireSound") > sounds);
+	}
+
+	class Hits : DamageReceiverComponent
+	{
+		public readonly System.Collections.Generic.List<float> Damage = new System.Collections.Generic.List<float>();
+
+		public override void ReceiveDamage(DamageInfo info)
+		{
+			Damage.Add(info.damage);
+		}
+	}
+
+	[Fact]
+	public void ShotDamageFallsToItsRangeValueAndStopsPastTheRange()
+	{
+		Play play = new Play("Alice");
+		play.Lobby("Red FPS");
+		float[] damage = play["Alice"].Run(() =>
+		{
+			Network_Weapon pistol = ((GameObject)Object.Instantiate(play["Alice"].Prefabs["Weapon_Pistol"], new Vector3(0, 50, 0), Quaternion.identity)).GetComponent<Network_Weapon>();
+			GameObject target = new GameObject("Target");
+			target.AddComponent<BoxCollider>().size = new Vector3(4, 4, 1);
+			Hits hits = target.AddComponent<Hits>();
+			foreach (float distance in new float[] { 20, 50, 100, 101 })
+			{
+				target.transform.position = new Vector3(0, 50, distance + 0.5f);
+				pistol.Reset(false);
+				pistol.Fire();
+			}
+			return hits.Damage.ToArray();
+		});
+		Assert.Equal(new float[] { 9, 7.5f, 5 }, damage);
+	}
+
+	[Fact]
+	public void EachWeaponTakesItsOwnSlotAndStopsFiringAtZeroAmmo()
+	{
+		Play play = new Play("Alice", "Bob");
+		play.Lobby("Red FPS", "Blue FPS");
+		NetworkFPSPlayerScript alice = Soldier(play, "Alice", "Alice");
+		FPSAnimationControllerScript seenByBob = Soldier(play, "Bob", "Alice").GetComponent<FPSAnimationControllerScript>();
+		GameObject[] weapons = Weapons(alice);
+		alice.weaponSwitchDelay = 0;
+		foreach (NetworkFPSPlayerScript.Weapon weapon in new[] { NetworkFPSPlayerScript.Weapon.Sniper, NetworkFPSPlayerScript.Weapon.RocketLauncher, NetworkFPSPlayerScript.Weapon.AssaultRifle, NetworkFPSPlayerScript.Weapon.Pistol })
+		{
+			play["Alice"].Run(() => alice.SwitchToWeapon(weapon));
+			play.Wait(0.04f);
+			Assert.Equal(new[] { "Weapon_" + weapon + "(Clone)" }, weapons.Where(w => w.active).Select(w => w.name));
+			Assert.Equal("weaponTexturesRed" + (int)weapon, play.Screen("Alice").Single(d => d.Rect.y == 880).Image);
+			Assert.Equal(weapon, seenByBob.myWeaponAnimScript.myWeapon);
+		}
+		weapons[2].GetComponent<Network_Weapon>().ammo = 2;
+		play["Alice"].Run(() => alice.SwitchToWeapon(NetworkFPSPlayerScript.Weapon.RocketLauncher, true));
+		play.Wait(0.04f);
+		Assert.Equal("10", play.Draw("Alice", "SoldierAmmoNormal_Red").Text);
+		play["Alice"].Run(() => alice.SwitchToWeapon(NetworkFPSPlayerScript.Weapon.RocketLauncher));
+		play.Wait(0.04f);
+		Assert.Equal("2", play.Draw("Alice", "SoldierAmmoNormal_Red").Text);
+		play["Alice"].Axes["Fire1"] = 1;
+		play.Wait(3);
+		Assert.Equal(2, play.Log.Count(l => l == "[Alice] sound RocketLauncherFireSound"));
+		Assert.Equal("0", play.Draw("Alice", "SoldierAmmoNormal_Red").Text);
+	}
+
+	static void Hurt(Play play, string peer, NetworkFPSPlayerScript soldier, float damage)
+	{
+		play[peer].Run(() => soldier.hp.ReceiveDamage(new DamageReceiverComponent.DamageInfo(damage, null)));
+		play.Wait(0.04f);
+	}
+
+	[Fact]
+	public void HitOverlayFollowsTheLossAndRatingStaysWithinOneAndTheCap()
+	{
+		Play play = new Play("Alice");
+		play.Lobby("Red FPS");
+		NetworkFPSPlayerScript alice = Soldier(play, "Alice", "Alice");
+		play.Wait(3.5f);
+		string[] overlays = { "SmallDamageOverlayStyle", "MediumDamageOverlayStyle", "LargeDamageOverlayStyle" };
+		foreach (int[] loss in new[] { new[] { 7, 0 }, new[] { 8, 1 }, new[] { 15, 1 }, new[] { 16, 2 } })
+		{
+			Hurt(play, "Alice", alice, loss[0]);
+			Assert.Equal(new[] { overlays[loss[1]] }, play.Screen("Alice").Select(d => d.Style).Intersect(overlays));
+		}
+		Hurt(play, "Alice", alice, 100);
+		play.Wait(2.5f);
+		Assert.Equal("100", play.Draw("Alice", "SoldierHealthNormal_Red").Text);
+		Assert.Equal("1", play.Draw("Alice", "SoldierKillRatingNormal_Red").Text);
+
+		KillableObjectType[] kills = { KillableObjectType.EnemyTurret, KillableObjectType.FriendlyFPS, KillableObjectType.EnemyRacer, KillableObjectType.EnemyPuzzle };
+		play["Alice"].Run(() => { foreach (KillableObjectType kill in kills) alice.OnKilledObject(kill); });
+		play.Wait(0.04f);
+		Assert.Equal("6", play.Draw("Alice", "SoldierKillRatingPremium_Red").Text);
+		play["Alice"].Run(() => { for (int i = 0; i < 3; i++) alice.OnKilledObject(KillableObjectType.EnemyFPS); });
+		Assert.Equal(10, alice.levelInFloat);
+	}
+
+	[Fact]
+	public void ChargeScoresByTheCarriersLevelOnlyAtTheEnemyGenerator()
+	{
+		Play play = new Play("Alice");
+		play.Lobby("Red FPS");
+		NetworkFPSPlayerScript alice = Soldier(play, "Alice", "Alice");
+		NetworkScoreBoard score = play.Find<NetworkScoreBoard>("Alice");
+		play["Alice"].Run(() => { alice.SetHasCharge(true); alice.IncrementRating(1); });
+		Place(play, "Alice", alice, -56);
+		Walked(play, "Alice", alice, "Vertical", -1, 0.6f);
+		Assert.True(alice.HasCharge());
+		Place(play, "Alice", alice, 56);
+		Walked(play, "Alice", alice, "Vertical", 1, 0.6f);
+		Assert.False(alice.HasCharge());
+		// 75 and 8.5 a level above the first, rounded up
+		Assert.Equal(84, score.totalScoreEarned);
+	}
+
+	[Fact]
+	public void BoardingAnEnemysOrAFullCarIsRefused()
+	{
+		Play play = new Play("Alice", "Bob", "Carol", "Dave");
+		play.Lobby("Red FPS", "Red Racer", "Red FPS", "Blue FPS");
+		NetworkFPSPlayerScript alice = Soldier(play, "Alice", "Alice");
+		NetworkFPSPlayerScript carol = Soldier(play, "Carol", "Carol");
+		NetworkFPSPlayerScript dave = Soldier(play, "Dave", "Dave");
+		NetworkRacerPlayerScript car = play.Find<NetworkRacerPlayerScript>("Bob");
+		Place(play, "Dave", dave, -30, 23);
+		Walked(play, "Dave", dave, "Horizontal", 1, 0.5f);
+		Assert.False(dave.isPassenger || car.isCarFull);
+		Place(play, "Alice", alice, -30, 17);
+		Walked(play, "Alice", alice, "Horizontal", 1, 0.5f);
+		Assert.True(alice.isPassenger && car.isCarFull);
+		Place(play, "Carol", carol, -30, 17);
+		Walked(play, "Carol", carol, "Horizontal", 1, 0.5f);
+		Assert.False(carol.isPassenger);
+		Assert.Null(carol.transform.parent);
+
+		play["Alice"].Run(() => alice.ApplySpeedBoost(2, 1));
+		play.Wait(0.5f);
+		Assert.True(car.GetComponent<CSharpCarScript>().GetCurrentSpeed() > 1);
+	}
+
+	[Fact]
+	public void SensitivityStaysWithinOneToTenAndTheJumpPadForgetsASoldierWhoDiesOnIt()
+	{
+		Play play = new Play("Alice");
+		play.Lobby("Red FPS");
+		NetworkFPSPlayerScript alice = Soldier(play, "Alice", "Alice");
+		foreach (object[] presses in new[] { new object[] { KeyCode.LeftBracket, 1f }, new object[] { KeyCode.RightBracket, 10f } })
+		{
+			for (int i = 0; i < 20; i++)
+			{
+				play["Alice"].PressKey((KeyCode)presses[0]);
+				play.Wait(0.04f);
+			}
+			Assert.Equal((float)presses[1], Turned(play, "Alice", alice), 2);
+		}
+
+		play.Wait(1);
+		Place(play, "Alice", alice, -30, -9);
+		Walked(play, "Alice", alice, "Horizontal", -1, 0.5f);
+		Assert.True(alice.transform.position.y > 2);
+		Hurt(play, "Alice", alice, 100);
+		play.Wait(2.5f);
+		Assert.True(Vector3.Distance(new Vector3(0, 0, -30), alice.transform.position) < 0.1f);
+		Place(play, "Alice", alice, -30, -9);
+		Walked(play, "Alice", alice, "Horizontal", -1, 0.5f);
+		Assert.Equal(2, play.Log.Count(l => l == "[Alice] sound launchSound"));
 	}
 }
