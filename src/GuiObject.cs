@@ -91,10 +91,12 @@ public class GuiObject
 	}
 
 	/// <summary>
-	/// Works like Shift on the width and height; a time of zero or less resizes at once.
+	/// Works like Shift on the width and height; a time of zero resizes at once. Only the size of
+	/// the time counts: the score board passes a negative one when its bar shrinks.
 	/// </summary>
 	public void Scale(double time, int fromWidth, int fromHeight, int toWidth, int toHeight)
 	{
+		time = System.Math.Abs(time);
 		scaleTime = time;
 		scaleElapsed = 0;
 		scaleFromWidth = fromWidth;

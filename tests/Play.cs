@@ -74,4 +74,25 @@ public class Play
 		}
 		Click(peers[0].Name, "startTheGameButton", 2);
 	}
+
+	/// <summary>Plays the lobby as Lobby does, up to the host's start button.</summary>
+	public void Choose(params string[] choices)
+	{
+		List<Peer> peers = Host.Peers;
+		for (int i = 0; i < choices.Length; i++)
+		{
+			Click(peers[i].Name, TeamButton[(Team)System.Enum.Parse(typeof(Team), choices[i].Split(' ')[0])]);
+		}
+		Click(peers[0].Name, "allTeamsReadyButton");
+		for (int i = 0; i < choices.Length; i++)
+		{
+			Click(peers[i].Name, "ModeSelectButton" + (int)(GameMode)System.Enum.Parse(typeof(GameMode), choices[i].Split(' ')[1]));
+		}
+	}
+
+	/// <summary>The draw showing this text (a player's name) on the peer's screen.</summary>
+	public GuiDraw Text(string peer, string text)
+	{
+		return Screen(peer).FirstOrDefault(d => d.Text == text);
+	}
 }

@@ -75,7 +75,10 @@ namespace UnityEngine
 				if (d.Kind == "Button" && d.Enabled && d.Contains(p.x, p.y) && (target == null || d.Depth <= target.Depth))
 					target = d;
 			if (target != null)
+			{
 				GuiPass(target.ButtonIndex);
+				GuiPass(-1);
+			}
 		}
 
 		void GuiPass(int clickedButton)

@@ -345,6 +345,12 @@ namespace UnityEngine
 			HashSet<NetworkViewID> blocked = new HashSet<NetworkViewID>();
 			foreach (NetMessage m in batch)
 			{
+				// A level load takes time: what came after the message that started it is handled in the new level.
+				if (pendingLevel.HasValue)
+				{
+					waiting.Add(m);
+					continue;
+				}
 				switch (m.kind)
 				{
 					case NetKind.ServerInitialized:
