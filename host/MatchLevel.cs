@@ -59,6 +59,9 @@ public static partial class MatchLevel
 		Box(jumpPad, new Vector3(0, 0.5f, 0), new Vector3(3, 1, 3), true);
 		jumpPad.AddComponent<JumpPadScript>().launchSound = Sound("launchSound");
 		Look(jumpPad);
+		GameObject crate = Obj("HealthCrate", new Vector3(10, 0, 0));
+		crate.AddComponent<NetworkView>();
+		crate.AddComponent<Network_HPComponent>().maxHealth = 50;
 
 		NetworkHackerNodeScript baseNode = HackerNode("HackerNode_BlueBase", 1, new Vector3(0, 0, 70), Team.Blue, false, prefabs);
 		SentryTurret(baseNode.turretParentGameObject.transform, new Vector3(6, 0, 50));

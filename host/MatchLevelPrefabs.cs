@@ -26,7 +26,25 @@ public static partial class MatchLevel
 		p.Soldier = Soldier();
 		p.Racer = Racer(p.MissileLauncher);
 		p.Hacker = Hacker();
+		Bullet();
 		return p;
+	}
+
+	/// <summary>
+	/// A plain projectile (no script fires one): whoever Network.Instantiates "Bullet" gives it its
+	/// node and velocity; it hurts the first solid it runs into.
+	/// </summary>
+	static void Bullet()
+	{
+		GameObject bullet = Obj("Bullet", Vector3.zero);
+		bullet.layer = ProjectileLayer;
+		NetworkView view = bullet.AddComponent<NetworkView>();
+		bullet.AddComponent<Rigidbody>().useGravity = false;
+		Box(bullet, Vector3.zero, new Vector3(0.2f, 0.2f, 0.2f), false);
+		view.observed = bullet.AddComponent<Network_PosSync>();
+		bullet.AddComponent<Network_DamageDealer>().damageWhenHit = 25;
+		Look(bullet);
+		Register(bullet);
 	}
 
 	static GameObject Register(GameObject root)
