@@ -821,7 +821,7 @@ public class NetworkHackerNodeScript : MonoBehaviour {
 	// relock the node by logging out all hackers
 	public void RelockNode()
 	{
-		foreach(NetworkPuzzlePlayerScript loggedInHacker in loggedInHackers)
+		foreach(NetworkPuzzlePlayerScript loggedInHacker in new List<NetworkPuzzlePlayerScript>(loggedInHackers))
 		{
 			loggedInHacker.ResetProgress();
 			loggedInHacker.LeaveBejeweled();

@@ -1,0 +1,200 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+public class HackerTests
+{
+	const float Node1X = 633, Node1Y = 375, Node2Y = 873;
+
+	static NetworkPuzzlePlayerScript Hacker(Play play, string peer)
+	{
+		return play.FindAll<NetworkPuzzlePlayerScript>(peer).First(p => p.localPlayer);
+	}
+
+	static NetworkHackerNodeScript Node(Play play, string peer, int id)
+	{
+		return play.FindAll<NetworkHackerNodeScript>(peer).First(n => n.NodeId == id);
+	}
+
+	static GuiDraw Legend(Play play, string peer, float y)
+	{
+		return play.Screen(peer).Last(d => d.Rect.x == 601 && d.Rect.y == y);
+	}
+
+	static void LogIn(Play play, string peer, float y = Node1Y)
+	{
+		play[peer].Click(Node1X, y);
+		play.Wait(1);
+	}
+
+	static void ClickCell(Play play, string peer, int col, int row)
+	{
+		play[peer].Click(60 + 64 * col + 32, 330 + 64 * row + 32);
+		play.Wait(0.06f);
+	}
+
+	/// <summary>The board as the screen shows it, [col, row] (Null where no jewel is drawn).</summary>
+	static JewelType[,] Board(Play play, string peer)
+	{
+		JewelType[,] board = new JewelType[8, 8];
+		for (int c = 0; c < 8; c++)
+		{
+			for (int r = 0; r < 8; r++)
+			{
+				board[c, r] = JewelType.Null;
+			}
+		}
+		foreach (GuiDraw d in play.Screen(peer).Where(d => d.Style == "jewelStyle"))
+		{
+			board[((int)d.Rect.x - 60) / 64, ((int)d.Rect.y - 330) / 64] = (JewelType)System.Enum.Parse(typeof(JewelType), d.Image.Substring(5));
+		}
+		return board;
+	}
+
+	static bool HasMatch(JewelType[,] b)
+	{
+		for (int a = 0; a < 8; a++)
+		{
+			for (int i = 0; i < 6; i++)
+			{
+				if (b[a, i] == b[a, i + 1] && b[a, i] == b[a, i + 2] || b[i, a] == b[i + 1, a] && b[i, a] == b[i + 2, a])
+				{
+					return true;
+				}
+			}
+		}
+		return false;
+	}
+
+	/// <summary>The first right or down neighbour swap that does (or does not) make a match.</summary>
+	static int[] FindSwap(JewelType[,] b, bool matching)
+	{
+		for (int c = 0; c < 8; c++)
+		{
+			for (int r = 0; r < 8; r++)
+			{
+				foreach (int[] n in new[] { new[] { c + 1, r }, new[] { c, r + 1 } })
+				{
+					if (n[0] > 7 || n[1] > 7)
+					{
+						continue;
+					}
+					JewelType[,] s = (JewelType[,])b.Clone();
+					s[c, r] = b[n[0], n[1]];
+					s[n[0], n[1]] = b[c, r];
+					if (HasMatch(s) == matching)
+					{
+						return new[] { c, r, n[0], n[1] };
+					}
+				}
+			}
+		}
+		return null;
+	}
+
+	static object JewelBoard(Play play, string peer)
+	{
+		return typeof(Bejeweled).GetField("jewelBoard", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Hacker(play, peer).GetComponent<Bejeweled>());
+	}
+
+	static void SetJewel(object board, int col, int row, JewelType type)
+	{
+		object jewel = board.GetType().GetMethod("GetJewel").Invoke(board, new object[] { col, row });
+		jewel.GetType().GetMethod("SetJewelType").Invoke(jewel, new object[] { type });
+	}
+
+	/// <summary>
+	/// Lays out a board without matches but for a run of `run` jewels of `type` along the top row
+	/// that the swap of (2, 1) with (2, 0) completes.
+	/// </summary>
+	static void Arrange(Play play, string peer, JewelType type, int run, int topRow = 0)
+	{
+		object board = JewelBoard(play, peer);
+		JewelType[] others = System.Enum.GetValues(typeof(JewelType)).Cast<JewelType>().Where(t => t != type && t != JewelType.Null).ToArray();
+		for (int c = 0; c < 8; c++)
+		{
+			for (int r = 0; r < 8; r++)
+			{
+				SetJewel(board, c, r, others[(c + 2 * r) % 4]);
+			}
+		}
+		foreach (int c in new[] { 0, 1, 3, 4 }.Take(run - 1))
+		{
+			SetJewel(board, c, topRow, type);
+		}
+		SetJewel(board, 2, topRow + 1, type);
+	}
+
+	static void Match(Play play, string peer, JewelType type, int run = 3)
+	{
+		Arrange(play, peer, type, run);
+		ClickCell(play, peer, 2, 1);
+		ClickCell(play, peer, 2, 0);
+		play.Wait(1);
+	}
+
+	static int Count(Play play, string text)
+	{
+		return play.Log.Count(l => l.Contains(text));
+	}
+
+	[Fact]
+	public void J26_MapLegendsLogInToHarvestOrFight()
+	{
+		Play play = new Play("Alice", "Bob", "Carol");
+		play.Lobby("Red Puzzle", "Blue Puzzle", "Blue Puzzle");
+		Assert.Equal("EnemyBaseStyle", Legend(play, "Alice", 343).Style);
+		Assert.Equal("OwnBaseStyle", Legend(play, "Bob", 343).Style);
+		Assert.Equal("LockedStyle", Legend(play, "Alice", 841).Style);
+		Assert.Contains(play.Screen("Alice"), d => d.Text == "Bob" && d.Style == "PlayerNameStyle");
+		Assert.Contains(play.Screen("Alice"), d => d.Image == "HackerIconBlue");
+
+		LogIn(play, "Alice");
+		Assert.Equal(HackerStateEnum.Harvesting, Hacker(play, "Alice").GetState());
+		Assert.Equal(64, play.Screen("Alice").Count(d => d.Style == "jewelStyle"));
+		Assert.Contains(play.Screen("Bob"), d => d.Style == "UnderlyStyleRed" && d.Rect.y == 343);
+
+		LogIn(play, "Bob");
+		Assert.Equal(HackerStateEnum.HFighting, Hacker(play, "Bob").GetState());
+		Assert.Equal(HackerStateEnum.HFighting, Hacker(play, "Alice").GetState());
+
+		LogIn(play, "Carol");
+		LogIn(play, "Carol", Node2Y);
+		Assert.Equal(HackerStateEnum.LoggedOut, Hacker(play, "Carol").GetState());
+	}
+
+	[Fact]
+	public void J27_BoardSelectsSwapsClearsAndRefills()
+	{
+		Play play = new Play("Alice", "Bob");
+		play.Lobby("Red Puzzle", "Red Racer");
+		LogIn(play, "Alice");
+		JewelType[,] board = Board(play, "Alice");
+		Assert.DoesNotContain(JewelType.Null, board.Cast<JewelType>());
+		Assert.False(HasMatch(board));
+
+		int[] idle = FindSwap(board, false);
+		ClickCell(play, "Alice", idle[0], idle[1]);
+		Assert.Contains(play.Screen("Alice"), d => d.Image == "highlightImage" && d.Rect.x == 60 + 64 * idle[0] && d.Rect.y == 330 + 64 * idle[1]);
+		ClickCell(play, "Alice", idle[2], idle[3]);
+		play.Wait(0.3f);
+		Assert.Equal(board, Board(play, "Alice"));
+
+		int[] swap = FindSwap(board, true);
+		ClickCell(play, "Alice", swap[0], swap[1]);
+		ClickCell(play, "Alice", swap[2], swap[3]);
+		play.Wait(1);
+		Assert.True(Count(play, "[Alice] sound matchSound") >= 1);
+		board = Board(play, "Alice");
+		Assert.DoesNotContain(JewelType.Null, board.Cast<JewelType>());
+		Assert.False(HasMatch(board));
+
+		Network_ItemManager items = play.Find<Network_ItemManager>("Alice");
+		Match(play, "Alice", JewelType.Green, 4);
+		Assert.Contains(items.redTeamItems, i => i != null && i.itemID == 29231 && !i.isPremium);
+		Match(play, "Alice", JewelType.Green, 5);
+		Assert.Contains(items.redTeamItems, i => i != null && i.itemID == 29231 && i.isPremium);
+	}
+}
