@@ -369,6 +369,7 @@ public static partial class MatchLevel
 		player.loginSound = Sound(sounds[4]);
 		player.bootedSound = Sound(sounds[5]);
 		player.matchSound = Sound(sounds[6]);
+		player.progressBarUpdateSpeed = 0.5f;
 		player.cameraLocation = hacker.transform.Find("MainCamera");
 
 		Bejeweled board = hacker.AddComponent<Bejeweled>();

@@ -20,7 +20,7 @@ public class HackerTests
 
 	static GuiDraw Legend(Play play, string peer, float y)
 	{
-		return play.Screen(peer).Last(d => d.Rect.x == 601 && d.Rect.y == y);
+		return play.Screen(peer).Last(d => Mathf.Round(d.Rect.x) == 601 && Mathf.Round(d.Rect.y) == y);
 	}
 
 	static void LogIn(Play play, string peer, float y = Node1Y)
@@ -117,7 +117,7 @@ public class HackerTests
 		{
 			for (int r = 0; r < 8; r++)
 			{
-				SetJewel(board, c, r, others[(c + 2 * r) % 4]);
+				SetJewel(board, c, r, others[(c + r) % 4]);
 			}
 		}
 		foreach (int c in new[] { 0, 1, 3, 4 }.Take(run - 1))
@@ -133,6 +133,24 @@ public class HackerTests
 		ClickCell(play, peer, 2, 1);
 		ClickCell(play, peer, 2, 0);
 		play.Wait(1);
+	}
+
+	static bool Shown(NetworkHackerNodeScript node, string beam)
+	{
+		return ((GameObject)typeof(NetworkHackerNodeScript).GetField(beam, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(node)).renderer.enabled;
+	}
+
+	static string Stats(Play play, string peer)
+	{
+		return play[peer].Run(() => play.FindAll<NetworkPlayerScript>(peer).First(p => p.localPlayer).GetPlayerNode().DEBUG_GetStats());
+	}
+
+	static void Until(Play play, System.Func<bool> done, float seconds)
+	{
+		for (float t = 0; t < seconds && !done(); t += 0.1f)
+		{
+			play.Wait(0.1f);
+		}
 	}
 
 	static int Count(Play play, string text)
@@ -196,5 +214,176 @@ public class HackerTests
 		Assert.Contains(items.redTeamItems, i => i != null && i.itemID == 29231 && !i.isPremium);
 		Match(play, "Alice", JewelType.Green, 5);
 		Assert.Contains(items.redTeamItems, i => i != null && i.itemID == 29231 && i.isPremium);
+	}
+
+	[Fact]
+	public void J28_HarvestingFallsFillsScoresLevelsAndLogsOut()
+	{
+		Play play = new Play("Alice", "Bob");
+		play.Lobby("Red Puzzle", "Blue Puzzle");
+		NetworkPuzzlePlayerScript alice = Hacker(play, "Alice"), bob = Hacker(play, "Bob");
+		LogIn(play, "Alice");
+		play.Wait(1.1f);
+		Assert.True(alice.GetProgress() < 50);
+		float red = play.Screen("Alice").First(d => d.Image == "redTeamEnergyBarTexture").Rect.width;
+		Match(play, "Alice", JewelType.White);
+		Assert.True(play.Screen("Alice").First(d => d.Image == "redTeamEnergyBarTexture").Rect.width > red);
+		Assert.Contains(play.Screen("Alice"), d => d.Style == "flyUpTextStyle" && d.Text == "+2");
+
+		play.Click("Alice", "LogoutButtonNormalStyle");
+		Assert.Equal(HackerStateEnum.LoggedOut, alice.GetState());
+		Assert.Equal("30", Legend(play, "Alice", 343).Text);
+		LogIn(play, "Alice");
+		Assert.Equal(HackerStateEnum.LoggedOut, alice.GetState());
+
+		bob.LevelingLength = 1;
+		LogIn(play, "Bob");
+		float progress = bob.GetProgress();
+		Match(play, "Bob", JewelType.White);
+		Assert.InRange(bob.GetProgress() - progress, 5, 6);
+		for (int i = 0; i < 8 && bob.GetState() == HackerStateEnum.Harvesting; i++)
+		{
+			Match(play, "Bob", JewelType.White, 5);
+		}
+		Assert.Equal(HackerStateEnum.Leveling, bob.GetState());
+		Assert.Equal(2, bob.GetLevel());
+		Assert.Equal(1, Node(play, "Alice", 1).GetShieldCount());
+		Assert.Contains(play.Screen("Bob"), d => d.Style == "HackerLevelUp_1" && d.Text == "2");
+		play.Wait(2);
+		Assert.Equal(HackerStateEnum.Harvesting, bob.GetState());
+		Assert.Equal(120, bob.GetMaxProgress());
+	}
+
+	[Fact]
+	public void J29_ShotNodeHurtsHackersUntilBootedOrRetreat()
+	{
+		Play play = new Play("Alice", "Bob", "Carol");
+		play.Lobby("Red FPS", "Blue Puzzle", "Blue Puzzle");
+		NetworkPuzzlePlayerScript bob = Hacker(play, "Bob"), carol = Hacker(play, "Carol");
+		bob.ShotCooldownPeriod = 1;
+		carol.ShotCooldownPeriod = 1;
+		play["Carol"].Run(() => carol.SetLevel(2));
+		LogIn(play, "Bob");
+		LogIn(play, "Carol");
+		play["Alice"].Axes["Fire1"] = 1;
+		play.Wait(0.5f);
+		play["Alice"].Axes["Fire1"] = 0;
+		Assert.Equal(HackerStateEnum.UnderFire, bob.GetState());
+		Assert.True(bob.GetProgress() < 50);
+		Assert.Contains(play.Screen("Bob"), d => d.Style == "DamageOverlayStyle");
+		Assert.NotNull(play.Draw("Bob", "LogoutButtonAttackedStyle"));
+		play.Wait(2.5f);
+		Assert.Equal(HackerStateEnum.Harvesting, bob.GetState());
+
+		play["Alice"].Axes["Fire1"] = 1;
+		play.Wait(0.5f);
+		play.Click("Bob", "LogoutButtonAttackedStyle");
+		Assert.Equal(HackerStateEnum.LoggedOut, bob.GetState());
+		Assert.Equal(60, bob.GetLockoutCounterValue(1));
+		Until(play, () => carol.GetState() == HackerStateEnum.Booted, 8);
+		play["Alice"].Axes["Fire1"] = 0;
+		Assert.Equal(HackerStateEnum.Booted, carol.GetState());
+		Assert.Equal(1, carol.GetLevel());
+		Assert.Equal(20, carol.GetLockoutCounterValue(1));
+		Assert.Contains(play.Screen("Carol"), d => d.Image == "HackerBootedImage");
+		Assert.Contains("Deaths:1;", Stats(play, "Carol"));
+		Assert.Contains("Kills:1;", Stats(play, "Alice"));
+	}
+
+	[Fact]
+	public void J30_FightCountdownScoresWithBonusToTheGoal()
+	{
+		Play play = new Play("Alice", "Bob", "Carol");
+		play.Lobby("Red Puzzle", "Blue Puzzle", "Blue Puzzle");
+		NetworkPuzzlePlayerScript alice = Hacker(play, "Alice");
+		LogIn(play, "Bob");
+		LogIn(play, "Carol");
+		play["Alice"].Click(Node1X, Node1Y);
+		play.Wait(0.5f);
+		Assert.Contains(play.Screen("Bob"), d => d.Style == "ChallengerNameStyle" && d.Text == "Alice");
+		Assert.Contains(play.Screen("Bob"), d => d.Image == "HackerFightCountDownImages2");
+		play.Wait(3.5f);
+		NetworkHackerNodeScript node = Node(play, "Bob", 1);
+		Match(play, "Alice", JewelType.White);
+		Assert.Equal(5, node.GetRedHackerFightScore());
+		Match(play, "Bob", JewelType.White);
+		Assert.Equal(3, node.GetBlueHackerFightScore());
+		Assert.Contains(play.Screen("Bob"), d => d.Rect.x == 530 && d.Text == "3");
+		for (int i = 0; i < 6 && alice.GetState() == HackerStateEnum.HFighting; i++)
+		{
+			Match(play, "Alice", JewelType.White, 5);
+		}
+		Assert.Equal(Team.Red, node.GetCurrentTeam());
+		Assert.Equal(HackerStateEnum.Harvesting, alice.GetState());
+		Assert.Equal(2, alice.GetLevel());
+		Assert.Equal(HackerStateEnum.Booted, Hacker(play, "Bob").GetState());
+		Assert.Equal(HackerStateEnum.Booted, Hacker(play, "Carol").GetState());
+	}
+
+	[Fact]
+	public void J31_NodeFollowsOwnerShieldsAndRubbleUnlocks()
+	{
+		Play play = new Play("Alice", "Bob", "Carol");
+		play.Lobby("Red Puzzle", "Blue Puzzle", "Blue FPS");
+		NetworkPuzzlePlayerScript alice = Hacker(play, "Alice"), bob = Hacker(play, "Bob");
+		LogIn(play, "Alice");
+		NetworkHackerNodeScript node = Node(play, "Bob", 1);
+		Network_SentryGunAI turret = play.Find<Network_SentryGunAI>("Bob");
+		Assert.True(Shown(node, "redLightbeam") && !Shown(node, "blueLightbeam"));
+		Assert.Equal("redTeamTex", node.transform.Find("Hackernode").renderer.material.mainTexture.name);
+		Assert.Equal(Team.Red, node.GetComponent<MiniMapElement>().team);
+		Assert.Equal(Team.Red, node.GetComponent<Racer_Missile_Target>().targetTeam);
+		Assert.True(turret.IsActive() && turret.GetTeam() == Team.Red);
+
+		play["Alice"].Run(() =>
+		{
+			alice.ApplyStopTimeItem(0.5f);
+			alice.ApplyStopTimeItem(1.5f);
+		});
+		play.Wait(1);
+		Assert.True(Shown(node, "shield") && !Shown(node, "redLightbeam"));
+		play.Wait(1);
+		Assert.True(!Shown(node, "shield") && Shown(node, "redLightbeam"));
+
+		play.Click("Alice", "LogoutButtonNormalStyle");
+		Assert.Equal(Team.None, node.GetCurrentTeam());
+		Assert.False(turret.IsActive() || Shown(node, "redLightbeam"));
+
+		foreach (string peer in new[] { "Alice", "Bob", "Carol" })
+		{
+			play.Find<UnlockableNodeRubble>(peer).timeBeforeLockingAgain = 3;
+		}
+		play["Carol"].Axes["Fire1"] = 1;
+		Until(play, () => !Node(play, "Bob", 2).isLocked, 5);
+		play["Carol"].Axes["Fire1"] = 0;
+		Assert.Contains(play.Screen("Bob"), d => d.Text == "Hacker Node Unlocked for Blue Team");
+		Assert.Equal("UnlockedStyleTheirs", Legend(play, "Alice", 841).Style);
+		LogIn(play, "Bob", Node2Y);
+		Assert.Equal(HackerStateEnum.Harvesting, bob.GetState());
+		play.Wait(2.5f);
+		Assert.Equal(HackerStateEnum.LoggedOut, bob.GetState());
+		Assert.True(Node(play, "Bob", 2).isLocked);
+	}
+
+	[Fact]
+	public void J32_HudDrawsStateTeamAndNodeAndItemsApply()
+	{
+		Play play = new Play("Alice", "Bob");
+		play.Lobby("Red Puzzle", "Blue Puzzle");
+		NetworkPuzzlePlayerScript alice = Hacker(play, "Alice");
+		Assert.Contains(play.Screen("Alice"), d => d.Image == "LoggedoutBaseImageRed");
+		Assert.Contains(play.Screen("Alice"), d => d.Image == "LoggedoutOverlayImageRed");
+		Assert.Null(play.Draw("Alice", "progressBarStyle"));
+		LogIn(play, "Alice");
+		play.Wait(2);
+		List<GuiDraw> screen = play.Screen("Alice");
+		Assert.Contains(screen, d => d.Image == "loggedinBaseImageRed");
+		Assert.Contains(screen, d => d.Image == "LoggedinOverlayImageRed");
+		Assert.Contains(screen, d => d.Image == "BlueBaseTag");
+		Assert.InRange(play.Draw("Alice", "progressBarStyle").Rect.width, 4 * alice.GetProgress() - 8, 4 * alice.GetProgress() + 8);
+		Assert.NotNull(play.Draw("Alice", "LogoutButtonNormalStyle"));
+		LogIn(play, "Bob");
+		Assert.Contains(play.Screen("Bob"), d => d.Image == "FightingOverlayImageBlue");
+		Assert.NotNull(play.Draw("Bob", "LogoutButtonRefreshStyle"));
 	}
 }
