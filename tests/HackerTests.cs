@@ -382,8 +382,121 @@ public class HackerTests
 		Assert.Contains(screen, d => d.Image == "BlueBaseTag");
 		Assert.InRange(play.Draw("Alice", "progressBarStyle").Rect.width, 4 * alice.GetProgress() - 8, 4 * alice.GetProgress() + 8);
 		Assert.NotNull(play.Draw("Alice", "LogoutButtonNormalStyle"));
+
+		DamageReceiver turret = play.Find<Network_SentryGunAI>("Alice").GetComponent<DamageReceiver>();
+		int health = turret.maxHealth;
+		play["Alice"].Run(() => alice.ApplyTurretItem(1.5f, 2));
+		Assert.Equal((int)(health * 1.5f), turret.maxHealth);
+		play["Alice"].Run(() => alice.ApplyLevelUpItem(2));
+		Assert.Equal(3, alice.GetLevel());
+		Assert.Equal(HackerStateEnum.Leveling, alice.GetState());
+		play.Wait(0.1f);
+		Assert.Contains(play.Screen("Alice"), d => d.Style == "HackerLevelUp_1" && d.Text == "3");
+		play["Alice"].Run(() => alice.ApplyLevelUpItem(20));
+		Assert.Equal(alice.LevelCap, alice.GetLevel());
 		LogIn(play, "Bob");
 		Assert.Contains(play.Screen("Bob"), d => d.Image == "FightingOverlayImageBlue");
 		Assert.NotNull(play.Draw("Bob", "LogoutButtonRefreshStyle"));
+	}
+
+	[Fact]
+	public void StatesReactToShotsClicksAndDamageFormula()
+	{
+		Play play = new Play("Alice", "Bob");
+		play.Lobby("Red Puzzle", "Blue Puzzle");
+		NetworkPuzzlePlayerScript alice = Hacker(play, "Alice"), bob = Hacker(play, "Bob");
+		NetworkPlayer shooter = bob.GetPlayerNode().networkPlayer;
+		Assert.False(play["Alice"].Run(() => alice.OnBeingShot(5, shooter)));
+		play["Alice"].Run(() => alice.OnMainButtonClicked());
+		Assert.Equal(HackerStateEnum.LoggedOut, alice.GetState());
+
+		play["Alice"].Run(() => alice.SetLevel(3));
+		LogIn(play, "Alice");
+		float[] drops = play["Alice"].Run(() =>
+		{
+			float p0 = alice.GetProgress();
+			alice.OnBeingShot(5, shooter);
+			float p1 = alice.GetProgress();
+			alice.OnBeingShot(10, shooter);
+			float p2 = alice.GetProgress();
+			alice.DecreaseProgress();
+			float p3 = alice.GetProgress();
+			alice.SetLevel(8);
+			alice.DecreaseProgress();
+			return new[] { p0 - p1, p1 - p2, p2 - p3, p3 - alice.GetProgress() };
+		});
+		Assert.Equal(new[] { 4.5f, 6.5f, 3f, 5f }, drops);
+		Assert.Equal(HackerStateEnum.UnderFire, alice.GetState());
+		play["Alice"].Run(() => alice.OnNodeLegendClicked(Node(play, "Alice", 2).gameObject));
+		Assert.Equal(1, alice.GetCurrentNodeScript().NodeId);
+
+		LogIn(play, "Bob");
+		Assert.Equal(HackerStateEnum.HFighting, alice.GetState());
+		Assert.False(play["Alice"].Run(() => alice.OnBeingShot(5, shooter)));
+		play["Alice"].Run(() => alice.OnMainButtonClicked());
+		Assert.Equal(HackerStateEnum.HFighting, alice.GetState());
+		Assert.Equal(0, Node(play, "Alice", 1).GetHackerFightBonus(Team.Red));
+
+		play["Bob"].Run(() => bob.Logout());
+		play.Wait(0.1f);
+		Assert.False(Node(play, "Alice", 1).GetIsHackerFighting());
+		Assert.Equal(HackerStateEnum.Harvesting, alice.GetState());
+		Assert.Equal(9, alice.GetLevel());
+	}
+
+	[Fact]
+	public void BootingDropsALevelButNeverBelowOne()
+	{
+		Play play = new Play("Alice", "Bob");
+		play.Lobby("Red Puzzle", "Blue FPS");
+		NetworkPuzzlePlayerScript alice = Hacker(play, "Alice");
+		NetworkPlayer shooter = play.Find<NetworkFPSPlayerScript>("Alice").GetPlayerNode().networkPlayer;
+		foreach (int level in new[] { 1, 3 })
+		{
+			play["Alice"].Run(() => alice.SetLevel(level));
+			alice.LockoutLength = 0;
+			LogIn(play, "Alice");
+			play["Alice"].Run(() => alice.OnBeingShot(1000, shooter));
+			Assert.Equal(HackerStateEnum.Booted, alice.GetState());
+			Assert.Equal(System.Math.Max(1, level - 1), alice.GetLevel());
+			play.Wait(1.1f);
+		}
+	}
+
+	[Fact]
+	public void LegendStyleFollowsViewerReservationAndBase()
+	{
+		Play play = new Play("Alice", "Bob");
+		play.Lobby("Red Puzzle", "Blue Puzzle");
+		string[] expected = { "EnemyBaseStyle OwnBaseStyle", "OwnMiddleStyle EnemyMiddleStyle", "EnemyMiddleStyle OwnMiddleStyle" };
+		Team[] reserved = { Team.None, Team.Red, Team.Blue };
+		for (int i = 0; i < 3; i++)
+		{
+			foreach (string peer in new[] { "Alice", "Bob" })
+			{
+				Node(play, peer, 1).reservedTeam = reserved[i];
+			}
+			play.Wait(0.04f);
+			Assert.Equal(expected[i], Legend(play, "Alice", 343).Style + " " + Legend(play, "Bob", 343).Style);
+		}
+		Assert.Equal("Button", Legend(play, "Bob", 343).Kind);
+		Assert.Equal("Box", Legend(play, "Alice", 343).Kind);
+	}
+
+	[Fact]
+	public void MatchesAreFoundAlongRowsAndColumnsToTheBoardsEdge()
+	{
+		Play play = new Play("Alice", "Bob");
+		play.Lobby("Red Puzzle", "Blue Puzzle");
+		Arrange(play, "Alice", JewelType.White, 3);
+		object board = JewelBoard(play, "Alice");
+		int[][] cells = { new[] { 7, 5 }, new[] { 7, 6 }, new[] { 7, 7 }, new[] { 0, 7 }, new[] { 1, 7 }, new[] { 2, 7 }, new[] { 3, 7 }, new[] { 3, 2 }, new[] { 4, 2 }, new[] { 5, 2 } };
+		foreach (int[] cell in cells)
+		{
+			SetJewel(board, cell[0], cell[1], JewelType.White);
+		}
+		Bejeweled bejeweled = Hacker(play, "Alice").GetComponent<Bejeweled>();
+		IEnumerable<object> matches = (IEnumerable<object>)typeof(Bejeweled).GetMethod("GetMatchList", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(bejeweled, null);
+		Assert.Equal(new[] { 3, 3, 4 }, matches.Select(m => ((System.Collections.ICollection)m).Count).OrderBy(n => n));
 	}
 }
