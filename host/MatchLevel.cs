@@ -10,6 +10,8 @@ public static partial class MatchLevel
 	public const int IgnoreRaycastLayer = 2;
 	public const int ProjectileLayer = 17;
 	public const int MissileItemID = 29231;
+	public const int TurretItemID = 4101;
+	public const int DamageBoostItemID = 4102;
 	public const int StartingScore = 150;
 
 	public static readonly Vector3 RedSoldierSpawn = new Vector3(0, 0, -30);
@@ -134,6 +136,8 @@ public static partial class MatchLevel
 		missile.itemIconPremium = Tex("missileItemIconPremium", 48, 48);
 		missile.itemIconGray = Tex("missileItemIconGray", 48, 48);
 		missile.itemIconPremiumGray = Tex("missileItemIconPremiumGray", 48, 48);
+		ItemOf<PuzzleItem_Turret>(items.transform, TurretItemID, "Turret", "turret");
+		ItemOf<FPSItem_DamageBoost>(items.transform, DamageBoostItemID, "Damage Boost", "damageBoost");
 
 		StaticItemList itemList = general.AddComponent<StaticItemList>();
 		itemList.itemListParent = items.transform;
@@ -182,6 +186,19 @@ public static partial class MatchLevel
 		start.racer = prefabs.Racer.transform;
 		start.puzzle = prefabs.Hacker.transform;
 		start.loadingGUISkin = Levels.Skin("LoadingSkin", "backgroundStyle");
+	}
+
+	static T ItemOf<T>(Transform parent, int id, string name, string icon) where T : Item
+	{
+		T item = Obj("Item_" + name, parent, Vector3.zero).AddComponent<T>();
+		item.itemID = id;
+		item.itemName = name;
+		item.weightedProbability = 1;
+		item.itemIcon = Tex(icon + "ItemIcon", 48, 48);
+		item.itemIconPremium = Tex(icon + "ItemIconPremium", 48, 48);
+		item.itemIconGray = Tex(icon + "ItemIconGray", 48, 48);
+		item.itemIconPremiumGray = Tex(icon + "ItemIconPremiumGray", 48, 48);
+		return item;
 	}
 
 	static void Pile(string name, Vector3 position)
@@ -300,7 +317,7 @@ public static partial class MatchLevel
 		GameObject turret = Tagged(Obj("SentryTurret", position), "HackerTurret");
 		turret.transform.parent = parent;
 		NetworkView view = turret.AddComponent<NetworkView>();
-		Box(turret, new Vector3(0, 1, 0), new Vector3(2, 2, 2), false);
+		Box(turret, new Vector3(0, 1, 0), new Vector3(2, 3, 2), false);
 		DamageReceiver hp = turret.AddComponent<DamageReceiver>();
 		hp.maxHealth = 100;
 		hp.onDamageSound = Sound("turretDamageSound");
@@ -331,9 +348,9 @@ public static partial class MatchLevel
 		ai.rotationSpeedIncreasePerLevel = 0.5f;
 		ai.maxHealthIncreasePerLevel = 20;
 		ai.baseDamage = 5;
-		// Unlocked for both teams: whichever team's hacker holds the node gets the turret active.
-		ai.isUnlockedForRed = true;
-		ai.isUnlockedForBlue = true;
+		// Locked for both teams: a hacker's turret item (ApplyTurretItem) unlocks it for the node's team.
+		ai.isUnlockedForRed = false;
+		ai.isUnlockedForBlue = false;
 
 		weaponRangeVisualizer range = turret.AddComponent<weaponRangeVisualizer>();
 		range.drawGizmos = true;
