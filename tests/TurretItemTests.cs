@@ -84,4 +84,69 @@ public class TurretItemTests
 		Assert.Equal("2", play.Draw("Bob", "SoldierKillRatingNormal_Red").Text);
 		Assert.Null(play.Draw("Alice", "centerMessageBoardGUIStyle"));
 	}
+
+	static ItemInstance[] RedItems(Play play, string peer)
+	{
+		return play.Find<Network_ItemManager>(peer).redTeamItems;
+	}
+
+	static void ClickImage(Play play, string peer, string image)
+	{
+		Rect r = play.Screen(peer).First(d => d.Image == image).Rect;
+		play[peer].Click(r.x + r.width / 2, r.y + r.height / 2);
+		play.Wait(0.2f);
+	}
+
+	[Fact]
+	public void J34_ARacersBoxItemsHotkeysKeysClicksAndTheDebugPanelFillAndEmptyTheTeamInventory()
+	{
+		Play play = new Play("Alice", "Bob");
+		play.Lobby("Red Racer", "Blue FPS");
+		play["Alice"].Axes["Vertical"] = 1;
+		play.Wait(3.4f);
+		play["Alice"].Axes["Vertical"] = 0;
+		foreach (string peer in Both)
+		{
+			Assert.Equal(MatchLevel.MissileItemID, RedItems(play, peer)[0].itemID);
+			Assert.True(RedItems(play, peer)[0].isPremium);
+			Assert.Equal(MatchLevel.HiddenPoint, play.Find<RacerItemBox>(peer).transform.position);
+		}
+		Assert.NotNull(play.Screen("Alice").FirstOrDefault(d => d.Image == "missileItemIconPremium"));
+		Assert.Equal("Alice collected Item Missile", play.Draw("Alice", "messageBoardGUIStyle").Text);
+		Assert.Null(play.Draw("Bob", "messageBoardGUIStyle"));
+
+		Network_DEBUGItemFunctions debug = play.Find<Network_DEBUGItemFunctions>("Alice");
+		debug.showDEBUGUI = true;
+		play.Wait(0.1f);
+		Assert.True(play["Alice"].Run(() => Screen.showCursor && !Screen.lockCursor));
+		ClickImage(play, "Alice", "turretItemIcon");
+		Assert.NotNull(play.Screen("Alice").FirstOrDefault(d => d.Image == "turretItemIconGray"));
+		play["Alice"].PressKey(KeyCode.Keypad2);
+		play.Wait(0.2f);
+		Assert.Contains("[Alice] sound itemUseFailSound", play.Log);
+		play["Alice"].PressKey(KeyCode.Q);
+		play.Wait(0.2f);
+		Assert.Contains("[Alice] sound missileFireSound", play.Log);
+		foreach (string peer in Both)
+		{
+			Assert.Null(RedItems(play, peer)[0]);
+			Assert.Equal(MatchLevel.TurretItemID, RedItems(play, peer)[1].itemID);
+		}
+
+		ClickImage(play, "Alice", "missileItemIcon");
+		Assert.Equal(MatchLevel.MissileItemID, RedItems(play, "Bob")[0].itemID);
+		NetworkPlayerScript alice = PlayerOf(play, "Alice", "Alice");
+		play["Alice"].Run(() => alice.OnUsingChat());
+		play["Alice"].PressKey(KeyCode.Alpha1);
+		play.Wait(0.2f);
+		Assert.NotNull(RedItems(play, "Alice")[0]);
+		ClickImage(play, "Alice", "missileItemIcon");
+		Assert.Null(RedItems(play, "Alice")[0]);
+		Assert.Null(RedItems(play, "Bob")[0]);
+
+		play["Alice"].Run(() => alice.OnNotUsingChat());
+		debug.showDEBUGUI = false;
+		play.Wait(0.1f);
+		Assert.True(play["Alice"].Run(() => !Screen.showCursor && Screen.lockCursor));
+	}
 }
