@@ -646,6 +646,7 @@ public class NetworkFPSPlayerScript : NetworkPlayerScript, ICanBeTurretTargeted 
 	
 	public void ShowPassenger(){
 		isPassenger = false;
+		foreach(Renderer r in transform.Find("Model").GetComponentsInChildren<Renderer>()){ r.enabled = true; }
 		
 		// The local player keeps its body hidden even when leaving the car, as in first person.
 		if(localPlayer){

@@ -329,6 +329,8 @@ public class HackerTests
 		LogIn(play, "Alice");
 		NetworkHackerNodeScript node = Node(play, "Bob", 1);
 		Network_SentryGunAI turret = play.Find<Network_SentryGunAI>("Bob");
+		play["Alice"].Run(() => alice.ApplyTurretItem(1.5f, 2));
+		play.Wait(0.2f);
 		Assert.True(Shown(node, "redLightbeam") && !Shown(node, "blueLightbeam"));
 		Assert.Equal("redTeamTex", node.transform.Find("Hackernode").renderer.material.mainTexture.name);
 		Assert.Equal(Team.Red, node.GetComponent<MiniMapElement>().team);
@@ -385,6 +387,8 @@ public class HackerTests
 
 		DamageReceiver turret = play.Find<Network_SentryGunAI>("Alice").GetComponent<DamageReceiver>();
 		int health = turret.maxHealth;
+		play["Alice"].Run(() => alice.ApplyTurretItem(1.5f, 2));
+		Assert.Equal(health, turret.maxHealth);
 		play["Alice"].Run(() => alice.ApplyTurretItem(1.5f, 2));
 		Assert.Equal((int)(health * 1.5f), turret.maxHealth);
 		play["Alice"].Run(() => alice.ApplyLevelUpItem(2));

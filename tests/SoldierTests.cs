@@ -161,6 +161,7 @@ public class SoldierTests
 		Assert.True(alice.GetComponent<FPS_Walker_CS>().enabled);
 		play.Wait(0.1f);
 		Assert.False(car.isCarFull || carSeenByAlice.isCarFull || aliceSeenByBob.isPassenger);
+		Assert.All(aliceSeenByBob.transform.Find("Model").GetComponentsInChildren<Renderer>(), r => Assert.True(r.enabled));
 		play.Wait(2);
 		play["Alice"].Axes["Horizontal"] = 1;
 		play.Wait(0.6f);
