@@ -31,12 +31,6 @@ namespace UnityEngine
 			set { speed = length > 0 ? value * length : value; }
 		}
 
-		public float normalizedTime
-		{
-			get { return length > 0 ? time / length : 0; }
-			set { time = value * length; }
-		}
-
 		public void AddMixingTransform(Transform mix)
 		{
 			AddMixingTransform(mix, true);
@@ -49,18 +43,12 @@ namespace UnityEngine
 				MixingTransforms.Add(mix);
 			}
 		}
-
-		public void RemoveMixingTransform(Transform mix)
-		{
-			MixingTransforms.Remove(mix);
-		}
 	}
 
 	public class Animation : Behaviour, IEnumerable
 	{
 		readonly List<AnimationState> States = new List<AnimationState>();
 		public AnimationClip clip;
-		public bool playAutomatically = true;
 		public WrapMode wrapMode;
 
 		public string Playing { get; private set; }
@@ -68,11 +56,6 @@ namespace UnityEngine
 		public AnimationState this[string name]
 		{
 			get { return States.Find(s => s.name == name); }
-		}
-
-		public int GetClipCount()
-		{
-			return States.Count;
 		}
 
 		public void AddClip(AnimationClip clip, string newName)
@@ -85,37 +68,15 @@ namespace UnityEngine
 			}
 		}
 
-		public AnimationClip GetClip(string name)
-		{
-			AnimationState s = this[name];
-			return s == null ? null : s.clip;
-		}
-
 		public void RemoveClip(string clipName)
 		{
 			States.RemoveAll(s => s.name == clipName);
-		}
-
-		public bool isPlaying
-		{
-			get { return States.Exists(s => s.enabled); }
 		}
 
 		public bool IsPlaying(string name)
 		{
 			AnimationState s = this[name];
 			return s != null && s.enabled;
-		}
-
-		public bool Play()
-		{
-			AnimationState s = clip == null ? null : States.Find(x => x.clip == clip);
-			return s != null && Play(s.name, PlayMode.StopSameLayer);
-		}
-
-		public bool Play(string animation)
-		{
-			return Play(animation, PlayMode.StopSameLayer);
 		}
 
 		public bool Play(string animation, PlayMode mode)
@@ -147,48 +108,10 @@ namespace UnityEngine
 			Play(animation, PlayMode.StopSameLayer);
 		}
 
-		public void CrossFade(string animation, float fadeLength)
-		{
-			Play(animation, PlayMode.StopSameLayer);
-		}
-
-		public void CrossFade(string animation, float fadeLength, PlayMode mode)
-		{
-			Play(animation, mode);
-		}
-
-		public void Blend(string animation)
-		{
-			Blend(animation, 1);
-		}
-
-		public void Blend(string animation, float targetWeight)
-		{
-			AnimationState s = this[animation];
-			if (s != null)
-			{
-				s.enabled = true;
-				s.weight = targetWeight;
-			}
-		}
-
 		public void Stop()
 		{
 			States.ForEach(Halt);
 			Playing = null;
-		}
-
-		public void Stop(string name)
-		{
-			AnimationState s = this[name];
-			if (s != null)
-			{
-				Halt(s);
-			}
-			if (Playing == name)
-			{
-				Playing = null;
-			}
 		}
 
 		static void Halt(AnimationState s)
@@ -196,14 +119,6 @@ namespace UnityEngine
 			s.enabled = false;
 			s.weight = 0;
 			s.time = 0;
-		}
-
-		public void Rewind()
-		{
-			foreach (AnimationState s in States)
-			{
-				s.time = 0;
-			}
 		}
 
 		public IEnumerator GetEnumerator()

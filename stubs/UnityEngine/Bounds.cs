@@ -12,12 +12,6 @@ namespace UnityEngine
 			extents = size * 0.5f;
 		}
 
-		public Vector3 size
-		{
-			get { return extents * 2f; }
-			set { extents = value * 0.5f; }
-		}
-
 		public Vector3 min
 		{
 			get { return center - extents; }
@@ -36,18 +30,6 @@ namespace UnityEngine
 			center = min + extents;
 		}
 
-		public bool Contains(Vector3 point)
-		{
-			Vector3 a = min, b = max;
-			return point.x >= a.x && point.x <= b.x && point.y >= a.y && point.y <= b.y && point.z >= a.z && point.z <= b.z;
-		}
-
-		public bool Intersects(Bounds other)
-		{
-			Vector3 a = min, b = max, c = other.min, d = other.max;
-			return a.x <= d.x && b.x >= c.x && a.y <= d.y && b.y >= c.y && a.z <= d.z && b.z >= c.z;
-		}
-
 		public Vector3 ClosestPoint(Vector3 point)
 		{
 			Vector3 a = min, b = max;
@@ -57,11 +39,6 @@ namespace UnityEngine
 		public float SqrDistance(Vector3 point)
 		{
 			return (ClosestPoint(point) - point).sqrMagnitude;
-		}
-
-		public override string ToString()
-		{
-			return "Center: " + center + ", Extents: " + extents;
 		}
 	}
 }

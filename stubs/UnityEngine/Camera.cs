@@ -6,20 +6,6 @@ namespace UnityEngine
 		public Rect rect = new Rect(0, 0, 1, 1);
 		public bool orthographic = true;
 		public float orthographicSize = 5;
-		public float fieldOfView = 60;
-		public float depth;
-		public float nearClipPlane = 0.3f;
-		public float farClipPlane = 1000;
-		public int cullingMask = -1;
-
-		public static Camera main
-		{
-			get
-			{
-				GameObject go = GameObject.FindWithTag("MainCamera");
-				return go == null ? null : go.GetComponent<Camera>();
-			}
-		}
 
 		public Rect pixelRect
 		{
@@ -58,27 +44,6 @@ namespace UnityEngine
 			float sx = p.x + (Vector3.Dot(d, right) / halfWidth + 1) * 0.5f * p.width;
 			float sy = p.y + (Vector3.Dot(d, up) / halfHeight + 1) * 0.5f * p.height;
 			return new Vector3(sx, sy, -d.y);
-		}
-
-		public Vector3 ScreenToWorldPoint(Vector3 position)
-		{
-			Vector3 up = transform.up;
-			up.y = 0;
-			if (up.sqrMagnitude < 1e-6f)
-			{
-				up = transform.forward;
-				up.y = 0;
-			}
-			if (up.sqrMagnitude < 1e-6f)
-			{
-				up = Vector3.forward;
-			}
-			up.Normalize();
-			Vector3 right = Vector3.Cross(up, Vector3.down);
-			Rect p = pixelRect;
-			float u = ((position.x - p.x) / p.width * 2 - 1) * orthographicSize * aspect;
-			float v = ((position.y - p.y) / p.height * 2 - 1) * orthographicSize;
-			return transform.position + right * u + up * v + Vector3.down * position.z;
 		}
 	}
 }

@@ -22,11 +22,6 @@ namespace UnityEngine
 		public CollisionFlags collisionFlags;
 		public Vector3 velocity;
 
-		public bool isGrounded
-		{
-			get { return (collisionFlags & CollisionFlags.Below) != 0; }
-		}
-
 		internal override Bounds WorldBounds()
 		{
 			return Box(center, new Vector3(radius * 2f, height, radius * 2f), false);

@@ -19,15 +19,5 @@ namespace UnityEngine
 		{
 			get { return collider != null ? collider.gameObject : null; }
 		}
-
-		public Transform transform
-		{
-			get { return collider != null ? collider.transform : null; }
-		}
-
-		public Rigidbody rigidbody
-		{
-			get { return collider != null ? collider.attachedRigidbody : null; }
-		}
 	}
 }

@@ -36,7 +36,6 @@ namespace UnityEngine
 		public static Color cyan { get { return new Color(0, 1, 1, 1); } }
 		public static Color magenta { get { return new Color(1, 0, 1, 1); } }
 		public static Color gray { get { return new Color(0.5f, 0.5f, 0.5f, 1); } }
-		public static Color grey { get { return new Color(0.5f, 0.5f, 0.5f, 1); } }
 		public static Color clear { get { return new Color(0, 0, 0, 0); } }
 
 		public float this[int index]
@@ -63,44 +62,6 @@ namespace UnityEngine
 					default: throw new IndexOutOfRangeException("Invalid Color index!");
 				}
 			}
-		}
-
-		public float grayscale { get { return 0.299f * r + 0.587f * g + 0.114f * b; } }
-
-		public static Color Lerp(Color a, Color b, float t)
-		{
-			t = Mathf.Clamp01(t);
-			return new Color(a.r + (b.r - a.r) * t, a.g + (b.g - a.g) * t, a.b + (b.b - a.b) * t, a.a + (b.a - a.a) * t);
-		}
-
-		public static Color operator +(Color a, Color b)
-		{
-			return new Color(a.r + b.r, a.g + b.g, a.b + b.b, a.a + b.a);
-		}
-
-		public static Color operator -(Color a, Color b)
-		{
-			return new Color(a.r - b.r, a.g - b.g, a.b - b.b, a.a - b.a);
-		}
-
-		public static Color operator *(Color a, Color b)
-		{
-			return new Color(a.r * b.r, a.g * b.g, a.b * b.b, a.a * b.a);
-		}
-
-		public static Color operator *(Color a, float d)
-		{
-			return new Color(a.r * d, a.g * d, a.b * d, a.a * d);
-		}
-
-		public static Color operator *(float d, Color a)
-		{
-			return new Color(a.r * d, a.g * d, a.b * d, a.a * d);
-		}
-
-		public static Color operator /(Color a, float d)
-		{
-			return new Color(a.r / d, a.g / d, a.b / d, a.a / d);
 		}
 
 		public static bool operator ==(Color a, Color b)

@@ -29,12 +29,6 @@ namespace UnityEngine
 			}
 		}
 
-		public string tag
-		{
-			get { return owner.tag; }
-			set { owner.tag = value; }
-		}
-
 		public bool CompareTag(string tag)
 		{
 			return owner.tag == tag;
@@ -50,34 +44,9 @@ namespace UnityEngine
 			return owner.GetComponent<T>();
 		}
 
-		public Component GetComponent(string type)
-		{
-			return owner.GetComponent(type);
-		}
-
-		public Component[] GetComponents(Type type)
-		{
-			return owner.GetComponents(type);
-		}
-
-		public T[] GetComponents<T>()
-		{
-			return owner.GetComponents<T>();
-		}
-
-		public Component GetComponentInChildren(Type type)
-		{
-			return owner.GetComponentInChildren(type);
-		}
-
 		public T GetComponentInChildren<T>()
 		{
 			return owner.GetComponentInChildren<T>();
-		}
-
-		public Component[] GetComponentsInChildren(Type type, bool includeInactive = false)
-		{
-			return owner.GetComponentsInChildren(type, includeInactive);
 		}
 
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false)
@@ -88,11 +57,6 @@ namespace UnityEngine
 		public void SendMessage(string methodName)
 		{
 			owner.SendMessage(methodName);
-		}
-
-		public void SendMessage(string methodName, object value)
-		{
-			owner.SendMessage(methodName, value);
 		}
 
 		public void SendMessage(string methodName, SendMessageOptions options)
@@ -110,19 +74,9 @@ namespace UnityEngine
 			owner.SendMessageUpwards(methodName);
 		}
 
-		public void SendMessageUpwards(string methodName, SendMessageOptions options)
-		{
-			owner.SendMessageUpwards(methodName, options);
-		}
-
 		public void BroadcastMessage(string methodName)
 		{
 			owner.BroadcastMessage(methodName);
-		}
-
-		public void BroadcastMessage(string methodName, SendMessageOptions options)
-		{
-			owner.BroadcastMessage(methodName, options);
 		}
 
 		public NetworkView networkView
@@ -148,16 +102,6 @@ namespace UnityEngine
 		public Animation animation
 		{
 			get { return owner.animation; }
-		}
-
-		public Camera camera
-		{
-			get { return owner.camera; }
-		}
-
-		public Light light
-		{
-			get { return owner.light; }
 		}
 	}
 

@@ -8,29 +8,9 @@ namespace UnityEngine
 			Peer.LogCurrent(message == null ? "Null" : message.ToString());
 		}
 
-		public static void Log(object message, Object context)
-		{
-			Log(message);
-		}
-
-		public static void LogWarning(object message)
-		{
-			Peer.LogCurrent("warning: " + message);
-		}
-
-		public static void LogWarning(object message, Object context)
-		{
-			LogWarning(message);
-		}
-
 		public static void LogError(object message)
 		{
 			Peer.LogCurrent("error: " + message);
-		}
-
-		public static void LogError(object message, Object context)
-		{
-			LogError(message);
 		}
 	}
 }

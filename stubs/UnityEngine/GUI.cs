@@ -112,24 +112,13 @@ namespace UnityEngine
 
 		public static void Label(Rect position, string text) => Record("Label", position, text, null, skin.label);
 		public static void Label(Rect position, Texture image) => Record("Label", position, "", image, skin.label);
-		public static void Label(Rect position, GUIContent content) => Record("Label", position, content.text, content.image, skin.label);
 		public static void Label(Rect position, string text, GUIStyle style) => Record("Label", position, text, null, style);
-		public static void Label(Rect position, Texture image, GUIStyle style) => Record("Label", position, "", image, style);
-		public static void Label(Rect position, GUIContent content, GUIStyle style) => Record("Label", position, content.text, content.image, style);
 
 		public static void Box(Rect position, string text) => Record("Box", position, text, null, skin.box);
-		public static void Box(Rect position, Texture image) => Record("Box", position, "", image, skin.box);
-		public static void Box(Rect position, GUIContent content) => Record("Box", position, content.text, content.image, skin.box);
 		public static void Box(Rect position, string text, GUIStyle style) => Record("Box", position, text, null, style);
-		public static void Box(Rect position, Texture image, GUIStyle style) => Record("Box", position, "", image, style);
-		public static void Box(Rect position, GUIContent content, GUIStyle style) => Record("Box", position, content.text, content.image, style);
-
-		public static bool Button(Rect position, string text) => DoButton(position, text, null, skin.button);
 		public static bool Button(Rect position, Texture image) => DoButton(position, "", image, skin.button);
-		public static bool Button(Rect position, GUIContent content) => DoButton(position, content.text, content.image, skin.button);
 		public static bool Button(Rect position, string text, GUIStyle style) => DoButton(position, text, null, style);
 		public static bool Button(Rect position, Texture image, GUIStyle style) => DoButton(position, "", image, style);
-		public static bool Button(Rect position, GUIContent content, GUIStyle style) => DoButton(position, content.text, content.image, style);
 
 		public static void DrawTexture(Rect position, Texture image) => Record("Texture", position, "", image, null);
 
@@ -172,7 +161,6 @@ namespace UnityEngine
 	public class GUIContent
 	{
 		public string text = "";
-		public Texture image;
 
 		public GUIContent()
 		{
@@ -181,17 +169,6 @@ namespace UnityEngine
 		public GUIContent(string text)
 		{
 			this.text = text;
-		}
-
-		public GUIContent(Texture image)
-		{
-			this.image = image;
-		}
-
-		public GUIContent(string text, Texture image)
-		{
-			this.text = text;
-			this.image = image;
 		}
 	}
 }

@@ -115,7 +115,6 @@ namespace UnityEngine
 		}
 
 		public static void BeginVertical(params GUILayoutOption[] options) => Begin(false, null, 0, 0);
-		public static void BeginVertical(GUIStyle style, params GUILayoutOption[] options) => Begin(false, style, 0, 0);
 		public static void EndVertical() => End();
 		public static void BeginHorizontal(params GUILayoutOption[] options) => Begin(true, null, 0, 0);
 		public static void BeginHorizontal(GUIStyle style, params GUILayoutOption[] options) => Begin(true, style, 0, 0);
@@ -135,8 +134,6 @@ namespace UnityEngine
 
 		public static void Label(string text, params GUILayoutOption[] options) => Label(text, GUI.skin.label, options);
 		public static void Label(string text, GUIStyle style, params GUILayoutOption[] options) => GUI.Label(Next(ContentWidth(text), options), text, style);
-
-		public static void Box(string text, params GUILayoutOption[] options) => Box(text, GUI.skin.box, options);
 		public static void Box(string text, GUIStyle style, params GUILayoutOption[] options) => GUI.Box(Next(ContentWidth(text), options), text, style);
 
 		public static bool Button(string text, params GUILayoutOption[] options) => Button(text, GUI.skin.button, options);

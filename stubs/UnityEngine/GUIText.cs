@@ -3,6 +3,5 @@ namespace UnityEngine
 {
 	public class GUIText : Behaviour
 	{
-		public string text = "";
 	}
 }

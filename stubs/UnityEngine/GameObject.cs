@@ -99,14 +99,6 @@ namespace UnityEngine
 			return (T)(object)GetComponent(typeof(T));
 		}
 
-		public Component GetComponent(string type)
-		{
-			foreach (Component c in components)
-				if (!c.IsDestroyed && c.GetType().Name == type)
-					return c;
-			return null;
-		}
-
 		public Component[] GetComponents(Type type)
 		{
 			return components.Where(c => !c.IsDestroyed && type.IsInstanceOfType(c)).ToArray();
@@ -170,11 +162,6 @@ namespace UnityEngine
 		public void SendMessage(string methodName)
 		{
 			SendMessage(methodName, null, SendMessageOptions.RequireReceiver);
-		}
-
-		public void SendMessage(string methodName, object value)
-		{
-			SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
 		}
 
 		public void SendMessage(string methodName, SendMessageOptions options)
@@ -243,11 +230,6 @@ namespace UnityEngine
 			get { return GetComponent<Camera>(); }
 		}
 
-		public Light light
-		{
-			get { return GetComponent<Light>(); }
-		}
-
 		static IEnumerable<GameObject> Live()
 		{
 			return Peer.Current == null ? Enumerable.Empty<GameObject>() : Peer.Current.SceneObjects.Where(go => go.activeFlag);
@@ -275,11 +257,6 @@ namespace UnityEngine
 		public static GameObject FindWithTag(string tag)
 		{
 			return Live().FirstOrDefault(go => go.tag == tag);
-		}
-
-		public static GameObject FindGameObjectWithTag(string tag)
-		{
-			return FindWithTag(tag);
 		}
 
 		public static GameObject[] FindGameObjectsWithTag(string tag)

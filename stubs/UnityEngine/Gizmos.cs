@@ -11,29 +11,9 @@ namespace UnityEngine
 			Record("line " + matrix.MultiplyPoint(from) + " " + matrix.MultiplyPoint(to));
 		}
 
-		public static void DrawRay(Vector3 from, Vector3 direction)
-		{
-			DrawLine(from, from + direction);
-		}
-
 		public static void DrawWireSphere(Vector3 center, float radius)
 		{
 			Record("sphere " + matrix.MultiplyPoint(center) + " " + radius.ToString("0.0##", System.Globalization.CultureInfo.InvariantCulture));
-		}
-
-		public static void DrawSphere(Vector3 center, float radius)
-		{
-			Record("solidsphere " + matrix.MultiplyPoint(center) + " " + radius.ToString("0.0##", System.Globalization.CultureInfo.InvariantCulture));
-		}
-
-		public static void DrawWireCube(Vector3 center, Vector3 size)
-		{
-			Record("cube " + matrix.MultiplyPoint(center) + " " + size);
-		}
-
-		public static void DrawCube(Vector3 center, Vector3 size)
-		{
-			Record("solidcube " + matrix.MultiplyPoint(center) + " " + size);
 		}
 
 		static void Record(string shape)

@@ -61,11 +61,6 @@ namespace UnityEngine
 			get { return Peer.Current != null ? Peer.Current.NetPlayer : new NetworkPlayer(-1); }
 		}
 
-		public static NetworkPlayer[] connections
-		{
-			get { return Here.NetConnections(); }
-		}
-
 		public static double time
 		{
 			get { return Peer.NetworkTime; }

@@ -66,11 +66,6 @@ namespace UnityEngine
 			get { return new NetworkPlayer(scene ? 0 : ownerIndex); }
 		}
 
-		public bool isMine
-		{
-			get { return owner == Network.player; }
-		}
-
 		public bool Equals(NetworkViewID other)
 		{
 			return id == other.id && ownerIndex == other.ownerIndex && level == other.level && scene == other.scene;
@@ -126,11 +121,6 @@ namespace UnityEngine
 		{
 			get { return time; }
 		}
-
-		public NetworkView networkView
-		{
-			get { return view; }
-		}
 	}
 
 	public sealed class BitStream
@@ -150,11 +140,6 @@ namespace UnityEngine
 			get { return writing; }
 		}
 
-		public bool isReading
-		{
-			get { return !writing; }
-		}
-
 		void Pass<T>(ref T value)
 		{
 			if (writing)
@@ -163,22 +148,7 @@ namespace UnityEngine
 				value = v;
 		}
 
-		public void Serialize(ref bool value)
-		{
-			Pass(ref value);
-		}
-
 		public void Serialize(ref char value)
-		{
-			Pass(ref value);
-		}
-
-		public void Serialize(ref int value)
-		{
-			Pass(ref value);
-		}
-
-		public void Serialize(ref float value)
 		{
 			Pass(ref value);
 		}

@@ -27,11 +27,6 @@ namespace UnityEngine
 			}
 		}
 
-		public NetworkPlayer owner
-		{
-			get { return viewID.owner; }
-		}
-
 		public bool isMine
 		{
 			get

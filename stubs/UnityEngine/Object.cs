@@ -120,24 +120,9 @@ namespace UnityEngine
 			return found.ToArray();
 		}
 
-		public static Object Instantiate(Object original)
-		{
-			return Clone(original, null, null, null);
-		}
-
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
-		{
-			return Clone(original, position, rotation, null);
-		}
-
 		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Action<GameObject> beforeAwake)
 		{
 			return Clone(original, position, rotation, beforeAwake);
-		}
-
-		public static T Instantiate<T>(T original) where T : Object
-		{
-			return (T)Clone(original, null, null, null);
 		}
 
 		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object

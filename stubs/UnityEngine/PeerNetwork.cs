@@ -100,13 +100,6 @@ namespace UnityEngine
 			return player.index == 0 ? server : server.netClients.Find(p => p.netPlayer == player.index);
 		}
 
-		internal NetworkPlayer[] NetConnections()
-		{
-			if (netRole == NetRole.Server)
-				return netClients.Select(p => new NetworkPlayer(p.netPlayer)).ToArray();
-			return netRole == NetRole.Client ? new[] { new NetworkPlayer(0) } : new NetworkPlayer[0];
-		}
-
 		internal NetworkConnectionError NetServe(int connections, int port)
 		{
 			if (netRole != NetRole.None)

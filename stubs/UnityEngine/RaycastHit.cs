@@ -8,11 +8,6 @@ namespace UnityEngine
 		public float distance;
 		public Collider collider;
 
-		public Rigidbody rigidbody
-		{
-			get { return collider != null ? collider.attachedRigidbody : null; }
-		}
-
 		public Transform transform
 		{
 			get

@@ -19,43 +19,10 @@ namespace UnityEngine
 			m_height = height;
 		}
 
-		public Rect(Vector2 position, Vector2 size) : this(position.x, position.y, size.x, size.y)
-		{
-		}
-
-		public Rect(Rect source) : this(source.m_x, source.m_y, source.m_width, source.m_height)
-		{
-		}
-
-		public static Rect zero { get { return new Rect(0, 0, 0, 0); } }
-
-		public static Rect MinMaxRect(float xmin, float ymin, float xmax, float ymax)
-		{
-			return new Rect(xmin, ymin, xmax - xmin, ymax - ymin);
-		}
-
 		public float x { get { return m_x; } set { m_x = value; } }
 		public float y { get { return m_y; } set { m_y = value; } }
 		public float width { get { return m_width; } set { m_width = value; } }
 		public float height { get { return m_height; } set { m_height = value; } }
-
-		public Vector2 position
-		{
-			get { return new Vector2(m_x, m_y); }
-			set { m_x = value.x; m_y = value.y; }
-		}
-
-		public Vector2 size
-		{
-			get { return new Vector2(m_width, m_height); }
-			set { m_width = value.x; m_height = value.y; }
-		}
-
-		public Vector2 center
-		{
-			get { return new Vector2(m_x + m_width / 2, m_y + m_height / 2); }
-			set { m_x = value.x - m_width / 2; m_y = value.y - m_height / 2; }
-		}
 
 		public float xMin
 		{
@@ -81,27 +48,9 @@ namespace UnityEngine
 			set { m_height = value - m_y; }
 		}
 
-		public void Set(float x, float y, float width, float height)
-		{
-			m_x = x;
-			m_y = y;
-			m_width = width;
-			m_height = height;
-		}
-
 		public bool Contains(Vector2 point)
 		{
 			return point.x >= xMin && point.x < xMax && point.y >= yMin && point.y < yMax;
-		}
-
-		public bool Contains(Vector3 point)
-		{
-			return Contains(new Vector2(point.x, point.y));
-		}
-
-		public bool Overlaps(Rect other)
-		{
-			return other.xMax > xMin && other.xMin < xMax && other.yMax > yMin && other.yMin < yMax;
 		}
 
 		public static bool operator ==(Rect a, Rect b)

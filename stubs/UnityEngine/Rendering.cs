@@ -69,11 +69,6 @@ namespace UnityEngine
 			Texture t;
 			return textures.TryGetValue(propertyName, out t) ? t : null;
 		}
-
-		public bool HasProperty(string propertyName)
-		{
-			return colors.ContainsKey(propertyName) || textures.ContainsKey(propertyName);
-		}
 	}
 
 	public class Renderer : Component
@@ -82,18 +77,6 @@ namespace UnityEngine
 		Material[] shared = new Material[] { new Material() };
 
 		public bool enabled { get; set; } = true;
-
-		public Material sharedMaterial
-		{
-			get { return shared.Length > 0 ? shared[0] : null; }
-			set { shared = new Material[] { value }; }
-		}
-
-		public Material[] sharedMaterials
-		{
-			get { return (Material[])shared.Clone(); }
-			set { shared = (Material[])value.Clone(); }
-		}
 
 		public Material material
 		{
@@ -153,29 +136,15 @@ namespace UnityEngine
 	public class Projector : Behaviour
 	{
 		public int ignoreLayers;
-		public float orthographicSize = 10;
-		public Material material;
 	}
 
 	public class TextMesh : Component
 	{
 		public string text = "";
-		public Color color = Color.white;
 	}
 
 	public class ParticleEmitter : Component
 	{
-		public bool enabled { get; set; } = true;
 		public bool emit = true;
-		public float minEmission;
-		public float maxEmission;
-
-		public void Emit()
-		{
-		}
-
-		public void ClearParticles()
-		{
-		}
 	}
 }

@@ -12,10 +12,5 @@ namespace UnityEngine
 		{
 			get { return Peer.DeltaTime; }
 		}
-
-		public static float fixedDeltaTime
-		{
-			get { return Peer.DeltaTime; }
-		}
 	}
 }
