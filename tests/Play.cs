@@ -62,20 +62,11 @@ public class Play
 	/// <summary>Each player picks "Team Mode" (as "Red FPS"); the host moves on to modes, then starts the match.</summary>
 	public void Lobby(params string[] choices)
 	{
-		List<Peer> peers = Host.Peers;
-		for (int i = 0; i < choices.Length; i++)
-		{
-			Click(peers[i].Name, TeamButton[(Team)System.Enum.Parse(typeof(Team), choices[i].Split(' ')[0])]);
-		}
-		Click(peers[0].Name, "allTeamsReadyButton");
-		for (int i = 0; i < choices.Length; i++)
-		{
-			Click(peers[i].Name, "ModeSelectButton" + (int)(GameMode)System.Enum.Parse(typeof(GameMode), choices[i].Split(' ')[1]));
-		}
-		Click(peers[0].Name, "startTheGameButton", 2);
+		Choose(choices);
+		Click(Host.Peers[0].Name, "startTheGameButton", 2);
 	}
 
-	/// <summary>Plays the lobby as Lobby does, up to the host's start button.</summary>
+	/// <summary>Plays the lobby up to the host's start button.</summary>
 	public void Choose(params string[] choices)
 	{
 		List<Peer> peers = Host.Peers;
