@@ -278,6 +278,7 @@ public static partial class MatchLevel
 	{
 		GameObject elevator = Obj("Elevator", position);
 		Box(elevator, new Vector3(0, -0.25f, 0), new Vector3(4, 0.5f, 4), false);
+		elevator.AddComponent<NetworkView>().observed = elevator.AddComponent<Network_PosSync>();
 		Look(elevator);
 		GameObject trigger = Obj("ElevatorTrigger", elevator.transform, Vector3.zero);
 		Box(trigger, new Vector3(0, 0.15f, 0), new Vector3(4, 0.3f, 4), true);

@@ -329,6 +329,8 @@ public class PlayerTests
 		Transform elevator = play.Find<ElevatorTriggerScript>("Alice").transform.parent;
 		Assert.True(elevator.position.y > 0.5f);
 		Assert.Equal(elevator.position.y + 0.25f, soldierCopy.transform.position.y, 2);
+		Assert.True(play.Find<ElevatorTriggerScript>("Bob").transform.parent.position.y > 0.4f);
+		Assert.True(soldier.transform.position.y > 0.4f);
 	}
 
 	[Fact]
