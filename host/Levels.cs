@@ -20,23 +20,6 @@ public static class Levels
 		info.AddComponent<NetworkPlayerConnectionInfo>().localPlayerName = Peer.Current.Name;
 	}
 
-	public static Texture2D Blank(string name)
-	{
-		Texture2D texture = new Texture2D(4, 4);
-		texture.name = name;
-		return texture;
-	}
-
-	public static Texture2D[] Blanks(string name, int count)
-	{
-		Texture2D[] textures = new Texture2D[count];
-		for (int i = 0; i < count; i++)
-		{
-			textures[i] = Blank(name + i);
-		}
-		return textures;
-	}
-
 	public static GUISkin Skin(string name, params string[] styles)
 	{
 		GUISkin skin = new GUISkin();
@@ -44,8 +27,7 @@ public static class Levels
 		skin.customStyles = new GUIStyle[styles.Length];
 		for (int i = 0; i < styles.Length; i++)
 		{
-			skin.customStyles[i] = new GUIStyle();
-			skin.customStyles[i].name = styles[i];
+			skin.customStyles[i] = MatchLevel.Style(styles[i]);
 		}
 		return skin;
 	}
@@ -67,25 +49,25 @@ public static class Levels
 		select.teamSelectInstructionTextPosition = new Vector2(700, 20);
 		select.modeSelectInstructionText = "Choose your mode";
 		select.modeSelectInstructionTextPosition = new Vector2(700, 20);
-		select.redTeamIconTexture = Blank("redTeamIconTexture");
-		select.blueTeamIconTexture = Blank("blueTeamIconTexture");
-		select.redTeamGrayIconTexture = Blank("redTeamGrayIconTexture");
-		select.blueTeamGrayIconTexture = Blank("blueTeamGrayIconTexture");
+		select.redTeamIconTexture = MatchLevel.Tex("redTeamIconTexture");
+		select.blueTeamIconTexture = MatchLevel.Tex("blueTeamIconTexture");
+		select.redTeamGrayIconTexture = MatchLevel.Tex("redTeamGrayIconTexture");
+		select.blueTeamGrayIconTexture = MatchLevel.Tex("blueTeamGrayIconTexture");
 		select.teamIconPosition = new Vector2(700, 60);
 		select.teamIconTextureSize = new Vector2(120, 120);
 		select.teamIconOffset = new Vector2(20, -120);
-		select.gameModeTextures = Blanks("gameModeTextures", 3);
-		select.gameActiveModeTextures = Blanks("gameActiveModeTextures", 3);
+		select.gameModeTextures = MatchLevel.Texes("gameModeTextures", 3);
+		select.gameActiveModeTextures = MatchLevel.Texes("gameActiveModeTextures", 3);
 		select.modeIconPosition = new Vector2(1000, 60);
 		select.modeIconTextureSize = new Vector2(90, 90);
-		select.teamSelectScreenInstructions = Blanks("teamSelectScreenInstructions", 3);
+		select.teamSelectScreenInstructions = MatchLevel.Texes("teamSelectScreenInstructions", 3);
 		select.teamSelectScreenInstructionPosition = new Vector2(700, 200);
 		select.teamSelectScreenInstructionSize = new Vector2(400, 200);
 		select.teamSelectScreenInstructionScrollButtonLeftPos = new Vector2(700, 410);
 		select.teamSelectScreenInstructionScrollButtonRightPos = new Vector2(1050, 410);
-		select.fpsInstructionScreens = Blanks("fpsInstructionScreens", 3);
-		select.racerInstructionScreens = Blanks("racerInstructionScreens", 3);
-		select.puzzleInstructionScreens = Blanks("puzzleInstructionScreens", 3);
+		select.fpsInstructionScreens = MatchLevel.Texes("fpsInstructionScreens", 3);
+		select.racerInstructionScreens = MatchLevel.Texes("racerInstructionScreens", 3);
+		select.puzzleInstructionScreens = MatchLevel.Texes("puzzleInstructionScreens", 3);
 		select.instructionScreenPosition = new Vector2(700, 200);
 		select.instructionScreenSize = new Vector2(400, 200);
 		select.instructionScrollButtonLeftPos = new Vector2(700, 410);
@@ -93,19 +75,19 @@ public static class Levels
 		select.instructionScrollButtonSize = new Vector2(50, 30);
 		select.instructionScreenScrollSpeed = 3f;
 		select.instructionScrollPause = 5f;
-		select.instructionScrollLeftButton = Blank("instructionScrollLeftButton");
-		select.instructionScrollRightButton = Blank("instructionScrollRightButton");
+		select.instructionScrollLeftButton = MatchLevel.Tex("instructionScrollLeftButton");
+		select.instructionScrollRightButton = MatchLevel.Tex("instructionScrollRightButton");
 		select.displayScreenPosition = new Vector2(700, 450);
 		select.displayScreenSize = new Vector2(300, 150);
-		select.fpsDisplayScreenRed = Blank("fpsDisplayScreenRed");
-		select.racerDisplayScreenRed = Blank("racerDisplayScreenRed");
-		select.puzzleDisplayScreenRed = Blank("puzzleDisplayScreenRed");
-		select.fpsDisplayScreenBlue = Blank("fpsDisplayScreenBlue");
-		select.racerDisplayScreenBlue = Blank("racerDisplayScreenBlue");
-		select.puzzleDisplayScreenBlue = Blank("puzzleDisplayScreenBlue");
-		select.fpsCircleIcon = Blank("fpsCircleIcon");
-		select.racerCircleIcon = Blank("racerCircleIcon");
-		select.puzzleCircleIcon = Blank("puzzleCircleIcon");
+		select.fpsDisplayScreenRed = MatchLevel.Tex("fpsDisplayScreenRed");
+		select.racerDisplayScreenRed = MatchLevel.Tex("racerDisplayScreenRed");
+		select.puzzleDisplayScreenRed = MatchLevel.Tex("puzzleDisplayScreenRed");
+		select.fpsDisplayScreenBlue = MatchLevel.Tex("fpsDisplayScreenBlue");
+		select.racerDisplayScreenBlue = MatchLevel.Tex("racerDisplayScreenBlue");
+		select.puzzleDisplayScreenBlue = MatchLevel.Tex("puzzleDisplayScreenBlue");
+		select.fpsCircleIcon = MatchLevel.Tex("fpsCircleIcon");
+		select.racerCircleIcon = MatchLevel.Tex("racerCircleIcon");
+		select.puzzleCircleIcon = MatchLevel.Tex("puzzleCircleIcon");
 		select.teamDecisionGroupLocation = new Vector2(700, 620);
 		select.teamDecisionGroupSize = new Vector2(570, 300);
 		select.undecidedTeamBoxLocation = new Vector2(0, 0);

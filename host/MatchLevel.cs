@@ -428,14 +428,14 @@ public static partial class MatchLevel
 		return go.AddComponent<Renderer>();
 	}
 
-	static Texture2D Tex(string name, int width = 64, int height = 64)
+	public static Texture2D Tex(string name, int width = 64, int height = 64)
 	{
 		Texture2D texture = new Texture2D(width, height);
 		texture.name = name;
 		return texture;
 	}
 
-	static Texture2D[] Texes(string name, int count, int width = 64, int height = 64)
+	public static Texture2D[] Texes(string name, int count, int width = 64, int height = 64)
 	{
 		Texture2D[] textures = new Texture2D[count];
 		for (int i = 0; i < count; i++)
@@ -452,7 +452,7 @@ public static partial class MatchLevel
 		return clip;
 	}
 
-	static GUIStyle Style(string name, Texture2D background = null)
+	public static GUIStyle Style(string name, Texture2D background = null)
 	{
 		GUIStyle style = new GUIStyle();
 		style.name = name;
