@@ -24,6 +24,8 @@ public static partial class MatchLevel
 	public static void Build()
 	{
 		Prefabs prefabs = BuildPrefabs();
+		// The scene's lighting setting: every match starts from this ambient light.
+		RenderSettings.ambientLight = new Color(0.2f, 0.2f, 0.2f, 1);
 
 		GameObject levelCamera = Obj("LevelCamera", new Vector3(0, 100, 0));
 		levelCamera.AddComponent<Camera>();

@@ -379,7 +379,7 @@ public class Bejeweled : GuiManager {
 							// above this jewel's position and falls in.
 							yPos = jewel.GetPosY() - jewelSize;
 							
-							type = (JewelType)Random.Range(0, System.Enum.GetNames(typeof(JewelType)).Length - 2); //we don't want null type
+							type = (JewelType)Random.Range(0, System.Enum.GetNames(typeof(JewelType)).Length - 1); //we don't want null type
 						}
 						else {
 							Jewel topJewel = jewelBoard.GetJewel(col, i-1);

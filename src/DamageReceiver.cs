@@ -67,7 +67,7 @@ public class DamageReceiver : DamageReceiverComponent {
 		SetHealth(maxHealth, new DamageInfo());
 		
 		if (becomeInvincibleOnDeath) {
-		StartCoroutine(BeInvincible(invicibilityDurationAfterDeath));
+		ApplyInvincibilityShield(invicibilityDurationAfterDeath);
 									  
 		}
 	}

@@ -818,9 +818,10 @@ public class NetworkHackerNodeScript : MonoBehaviour {
 		isLocked = true;
 	}
 	
-	// relock the node by logging out all hackers
+	// relock the node on every peer and log out all hackers
 	public void RelockNode()
 	{
+		networkView.RPC("RPCSetRelock", RPCMode.All);
 		foreach(NetworkPuzzlePlayerScript loggedInHacker in new List<NetworkPuzzlePlayerScript>(loggedInHackers))
 		{
 			loggedInHacker.ResetProgress();

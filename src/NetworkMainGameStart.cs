@@ -122,9 +122,9 @@ public class NetworkMainGameStart : MonoBehaviour
 			// Set a matrix for following IMGUI code
 			GUI.matrix = Matrix4x4.TRS( translation, rotation, scale );
 			
-			// OnGUI runs several times per frame, so this flag makes sure the lobby return is
-			// scheduled only once.
-			if(!wasGameOver)
+			// OnGUI runs several times per frame, so this flag makes sure the server schedules the
+			// lobby return only once; its RPC takes every peer back.
+			if(!wasGameOver && Network.isServer)
 			{
 				Invoke("RevertToLobby", 1.0f);
 			}
@@ -164,6 +164,7 @@ public class NetworkMainGameStart : MonoBehaviour
 		{
 			gameSetupScript = HelperFunctions.FindObjectOfType<NetworkPlayerConnectionInfo>();
 			CreateSortedRacerList();	
+			scoreBoard = GetComponent<NetworkScoreBoard>();
 		}
 		
 		if(Network.isServer)
@@ -179,7 +180,6 @@ public class NetworkMainGameStart : MonoBehaviour
 				item.SendMessage("OnNetworkLoadedLevel", SendMessageOptions.DontRequireReceiver);
 			}
 			
-			scoreBoard = GetComponent<NetworkScoreBoard>();
 		} else if(Network.isClient) {
 			networkView.RPC("RPC_TellServerLocalPlayersReady", RPCMode.Server, Network.player);
 			GameObject[] systemsArray = HelperFunctions.FindObjectsOfType<GameObject>();

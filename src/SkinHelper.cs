@@ -26,7 +26,7 @@ public class SkinHelper : MonoBehaviour {
 			GUILayout.Label("No skin set for SkinHelper");
 			return;
 		}
-		// area is never assigned, so it keeps its default zero-sized Rect.
+		area = new Rect(0, 0, Screen.width, Screen.height);
 		GUILayout.BeginArea(area);
 		GUILayout.BeginVertical();
 		GUILayout.BeginHorizontal();

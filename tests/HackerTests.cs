@@ -214,6 +214,19 @@ public class HackerTests
 		Assert.Contains(items.redTeamItems, i => i != null && i.itemID == 29231 && !i.isPremium);
 		Match(play, "Alice", JewelType.Green, 5);
 		Assert.Contains(items.redTeamItems, i => i != null && i.itemID == 29231 && i.isPremium);
+
+		object jewels = JewelBoard(play, "Alice");
+		for (int c = 0; c < 8; c++)
+		{
+			for (int r = 0; r < 8; r++)
+			{
+				SetJewel(jewels, c, r, JewelType.Null);
+			}
+		}
+		Bejeweled bejeweled = Hacker(play, "Alice").GetComponent<Bejeweled>();
+		play["Alice"].Run(() => bejeweled.StartCoroutine((System.Collections.IEnumerator)typeof(Bejeweled).GetMethod("RefillBoard", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(bejeweled, null)));
+		play.Wait(1);
+		Assert.Contains(JewelType.White, Board(play, "Alice").Cast<JewelType>());
 	}
 
 	[Fact]
@@ -365,6 +378,13 @@ public class HackerTests
 		play.Wait(2.5f);
 		Assert.Equal(HackerStateEnum.LoggedOut, bob.GetState());
 		Assert.True(Node(play, "Bob", 2).isLocked);
+
+		play["Carol"].Axes["Fire1"] = 1;
+		Until(play, () => !Node(play, "Bob", 2).isLocked, 5);
+		play["Carol"].Axes["Fire1"] = 0;
+		play.Wait(3);
+		Assert.All(new[] { "Alice", "Bob", "Carol" }, p => Assert.True(Node(play, p, 2).isLocked));
+		Assert.Equal("LockedStyle", Legend(play, "Alice", 841).Style);
 	}
 
 	[Fact]

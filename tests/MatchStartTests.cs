@@ -67,7 +67,8 @@ public class MatchStartTests
 	{
 		Play play = new Play("Alice", "Bob", "Carol");
 		play.Lobby("Red FPS", "Blue Racer", "Red Puzzle");
-		Assert.True(play["Alice"].LockCursor);
+		Color neutral = play["Bob"].Run(() => RenderSettings.ambientLight);
+		Assert.True(play["Alice"].LockCursor && play["Bob"].LockCursor);
 		Score(play, "Alice", Team.Red, 150);
 		play.Wait(0.1f);
 		Assert.Equal(new[] { "winTexture", "loseTexture", "winTexture" }, Peers.Select(p => Picture(play, p)));
@@ -77,8 +78,7 @@ public class MatchStartTests
 			Assert.Single(play.Log, "[" + peer + "] Bob (Blue Racer) stats: ");
 		}
 		Assert.Contains("[Alice] Alice (Red FPS) stats: Points:150;", play.Log);
-		Assert.False(play["Alice"].LockCursor);
-		Assert.True(play["Alice"].ShowCursor);
+		Assert.All(Peers, p => Assert.True(play[p].ShowCursor && !play[p].LockCursor));
 		play.Wait(1);
 		foreach (string peer in Peers)
 		{
@@ -91,6 +91,7 @@ public class MatchStartTests
 			Assert.Equal(2, play[peer].LoadedLevel);
 			Assert.Equal(3, play.FindAll<NetworkPlayerScript>(peer).Length);
 			Assert.Null(Picture(play, peer));
+			Lights(play, peer, neutral, 20, 1, 20, 1);
 		}
 	}
 

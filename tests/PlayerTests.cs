@@ -67,6 +67,12 @@ public class PlayerTests
 		Assert.Equal("Alice killed Bob", play.Draw("Carol", "messageBoardGUIStyle").Text);
 		Assert.Contains("Kills:1;", Player(play, "Alice", true).GetPlayerNode().DEBUG_GetStats());
 		Assert.Contains("Deaths:1;", Player(play, "Bob", true).GetPlayerNode().DEBUG_GetStats());
+		play.Log.Clear();
+		play["Alice"].Axes["Fire1"] = 1;
+		WaitUntil(play, () => play.Log.Contains("[Bob] Got Killed from Alice"), 15);
+		play.Wait(0.1f);
+		Assert.NotNull(Text(play, "Alice", "You killed Bob"));
+		Assert.Contains("Deaths:2;", Player(play, "Bob", true).GetPlayerNode().DEBUG_GetStats());
 	}
 
 	[Fact]

@@ -124,11 +124,6 @@ namespace UnityEngine
 
 		public static void BeginGroup(Rect position)
 		{
-			BeginGroup(position, true);
-		}
-
-		internal static void BeginGroup(Rect position, bool clipped)
-		{
 			Group parent = Top;
 			Rect clip = ToScreen(new Rect(position.x, position.y, position.width, position.height));
 			if (parent.Clipped)
@@ -138,7 +133,7 @@ namespace UnityEngine
 				float yMax = Math.Min(clip.y + clip.height, parent.Clip.y + parent.Clip.height);
 				clip = new Rect(x, y, Math.Max(0, xMax - x), Math.Max(0, yMax - y));
 			}
-			groups.Add(new Group { X = parent.X + position.x, Y = parent.Y + position.y, Clipped = clipped || parent.Clipped, Clip = clipped ? clip : parent.Clip });
+			groups.Add(new Group { X = parent.X + position.x, Y = parent.Y + position.y, Clipped = true, Clip = clip });
 		}
 
 		public static void EndGroup()

@@ -99,7 +99,7 @@ namespace UnityEngine
 
 		public static void BeginArea(Rect screenRect)
 		{
-			GUI.BeginGroup(screenRect, false);
+			GUI.BeginGroup(screenRect);
 			stack.Add(new LayoutGroup { Area = true, Width = screenRect.width });
 		}
 

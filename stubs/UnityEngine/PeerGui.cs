@@ -57,7 +57,7 @@ namespace UnityEngine
 
 		public string ScreenText()
 		{
-			StringBuilder sb = new StringBuilder();
+			StringBuilder sb = new StringBuilder("ambient " + AmbientLight + (LockCursor ? ", cursor locked\n" : ", cursor free\n"));
 			foreach (GuiDraw d in ScreenDraws)
 				if (d.Visible)
 					sb.Append(d).Append('\n');
