@@ -11,6 +11,7 @@ using UnityEngine;
 public class GameHost
 {
 	public static string ServerAddress = Environment.GetEnvironmentVariable("GAME_SERVER_ADDRESS") ?? "127.0.0.1";
+	public static bool DebugItems = Environment.GetEnvironmentVariable("GAME_DEBUG_ITEMS") == "1";
 	public readonly List<Peer> Peers = new List<Peer>();
 
 	public GameHost(int seed = 1)

@@ -12,6 +12,13 @@ public static partial class MatchLevel
 	public const int MissileItemID = 29231;
 	public const int TurretItemID = 4101;
 	public const int DamageBoostItemID = 4102;
+	public const int AssaultRifleItemID = 4103;
+	public const int RocketLauncherItemID = 4104;
+	public const int SniperItemID = 4105;
+	public const int SpeedBoostItemID = 4106;
+	public const int LevelUpItemID = 4107;
+	public const int BoostItemID = 7651;
+	public const int ShieldItemID = 31802;
 	public const int StartingScore = 150;
 
 	public static readonly Vector3 RedSoldierSpawn = new Vector3(0, 0, -30);
@@ -141,6 +148,13 @@ public static partial class MatchLevel
 		missile.itemIconPremiumGray = Tex("missileItemIconPremiumGray", 48, 48);
 		ItemOf<PuzzleItem_Turret>(items.transform, TurretItemID, "Turret", "turret");
 		ItemOf<FPSItem_DamageBoost>(items.transform, DamageBoostItemID, "Damage Boost", "damageBoost");
+		ItemOf<RacerItem_Boost>(items.transform, BoostItemID, "Boost", "boost");
+		ItemOf<RacerItem_Shield>(items.transform, ShieldItemID, "Shield", "shield");
+		ItemOf<FPSItem_Weapon>(items.transform, AssaultRifleItemID, "Assault Rifle", "assaultRifle").weapon = NetworkFPSPlayerScript.Weapon.AssaultRifle;
+		ItemOf<FPSItem_Weapon>(items.transform, RocketLauncherItemID, "Rocket Launcher", "rocketLauncher").weapon = NetworkFPSPlayerScript.Weapon.RocketLauncher;
+		ItemOf<FPSItem_Weapon>(items.transform, SniperItemID, "Sniper", "sniper").weapon = NetworkFPSPlayerScript.Weapon.Sniper;
+		ItemOf<FPSItem_SpeedBoost>(items.transform, SpeedBoostItemID, "Speed Boost", "speedBoost");
+		ItemOf<PuzzleItem_LevelUp>(items.transform, LevelUpItemID, "Level Up", "levelUp");
 
 		StaticItemList itemList = general.AddComponent<StaticItemList>();
 		itemList.itemListParent = items.transform;
@@ -180,9 +194,10 @@ public static partial class MatchLevel
 
 		Network_DEBUGItemFunctions debugItems = general.AddComponent<Network_DEBUGItemFunctions>();
 		debugItems.DEBUG_GUIButtonPos = new Vector2(20, 100);
-		debugItems.itemIconSpacing = new Vector2(0, 56);
+		debugItems.itemIconSpacing = new Vector2(56, 0);
 		debugItems.itemIconSize = new Vector2(48, 48);
 		debugItems.teamToAddItemTo = Team.None;
+		debugItems.showDEBUGUI = GameHost.DebugItems;
 
 		NetworkMainGameStart start = general.AddComponent<NetworkMainGameStart>();
 		start.soldier = prefabs.Soldier.transform;

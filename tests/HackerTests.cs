@@ -210,10 +210,11 @@ public class HackerTests
 		Assert.False(HasMatch(board));
 
 		Network_ItemManager items = play.Find<Network_ItemManager>("Alice");
+		StaticItemList list = play.Find<StaticItemList>("Alice");
 		Match(play, "Alice", JewelType.Green, 4);
-		Assert.Contains(items.redTeamItems, i => i != null && i.itemID == 29231 && !i.isPremium);
+		Assert.Contains(items.redTeamItems, i => i != null && list.GetItemByID(i.itemID) is RacerItem && !i.isPremium);
 		Match(play, "Alice", JewelType.Green, 5);
-		Assert.Contains(items.redTeamItems, i => i != null && i.itemID == 29231 && i.isPremium);
+		Assert.Contains(items.redTeamItems, i => i != null && list.GetItemByID(i.itemID) is RacerItem && i.isPremium);
 	}
 
 	[Fact]
@@ -391,12 +392,17 @@ public class HackerTests
 		Assert.Equal(health, turret.maxHealth);
 		play["Alice"].Run(() => alice.ApplyTurretItem(1.5f, 2));
 		Assert.Equal((int)(health * 1.5f), turret.maxHealth);
-		play["Alice"].Run(() => alice.ApplyLevelUpItem(2));
-		Assert.Equal(3, alice.GetLevel());
-		Assert.Equal(HackerStateEnum.Leveling, alice.GetState());
+		play.AddItem("Alice", MatchLevel.LevelUpItemID);
+		play["Alice"].PressKey(KeyCode.Alpha1);
 		play.Wait(0.1f);
-		Assert.Contains(play.Screen("Alice"), d => d.Style == "HackerLevelUp_1" && d.Text == "3");
-		play["Alice"].Run(() => alice.ApplyLevelUpItem(20));
+		Assert.Equal(2, alice.GetLevel());
+		Assert.Equal(HackerStateEnum.Leveling, alice.GetState());
+		Assert.Contains(play.Screen("Alice"), d => d.Style == "HackerLevelUp_1" && d.Text == "2");
+		Assert.Equal("2", play.Draw("Alice", "LevelPanelStyle").Text);
+		play.Find<PuzzleItem_LevelUp>("Alice").numExtraLevels = 20;
+		play.AddItem("Alice", MatchLevel.LevelUpItemID);
+		play["Alice"].PressKey(KeyCode.Alpha1);
+		play.Wait(0.1f);
 		Assert.Equal(alice.LevelCap, alice.GetLevel());
 		LogIn(play, "Bob");
 		Assert.Contains(play.Screen("Bob"), d => d.Image == "FightingOverlayImageBlue");

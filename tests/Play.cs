@@ -81,6 +81,13 @@ public class Play
 		}
 	}
 
+	/// <summary>The peer's item manager adds the item to its player's team, as a box or the debug panel does.</summary>
+	public void AddItem(string peer, int itemID, bool isPremium = false)
+	{
+		Network_ItemManager items = Find<Network_ItemManager>(peer);
+		this[peer].Run(() => items.AddItem(items.AssociatedTeam(), itemID, isPremium, items.AssociatedPlayer()));
+	}
+
 	/// <summary>The draw showing this text (a player's name) on the peer's screen.</summary>
 	public GuiDraw Text(string peer, string text)
 	{

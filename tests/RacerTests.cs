@@ -41,10 +41,11 @@ public class RacerTests
 		Assert.Equal(45, car.transform.rotation.eulerAngles.y, 0);
 		play["Alice"].Axes["Horizontal"] = 0;
 		play["Alice"].Axes["Vertical"] = 0;
-		play["Alice"].Run(() => car.ApplyBoost(1.5f, 1));
+		play.AddItem("Alice", MatchLevel.BoostItemID);
+		play["Alice"].PressKey(KeyCode.E);
 		play.Wait(1);
 		Assert.Equal(45, car.Speed, 0);
-		play.Wait(1);
+		play.Wait(2);
 		Assert.Equal(40, car.Speed, 0);
 	}
 
@@ -103,12 +104,15 @@ public class RacerTests
 	public void J24_QFiresTheMissileItemAtTheRivalOnEveryPeerWithCreditToTheRacer()
 	{
 		Play play = Race("Red Racer", "Blue Racer");
+		Network_ItemManager items = play.Find<Network_ItemManager>("Alice");
+		items.DEBUG_alwaysGenerateSameItem = true;
+		items.DEBUG_alwaysGeneratedItemID = MatchLevel.MissileItemID;
 		play["Alice"].Axes["Vertical"] = 1;
 		play.Wait(3.3f);
 		play["Alice"].Axes["Vertical"] = -1;
 		play.Wait(1.2f);
 		play["Alice"].Axes["Vertical"] = 0;
-		Assert.Equal("missileItemIconPremium", play.Draw("Alice", "button").Image);
+		Assert.Equal("missileItemIcon", play.Draw("Alice", "button").Image);
 		play["Alice"].PressKey(KeyCode.Q);
 		play.Wait(0.1f);
 		Network_AreaEffectDamageDealer rocket = play.Find<Network_AreaEffectDamageDealer>("Alice");
@@ -124,7 +128,7 @@ public class RacerTests
 		Assert.Equal(22, Car(play, "Alice", "Bob").hp.GetHealth());
 		Assert.NotNull(Hud(play, "Bob", "LargeDamageOverlayStyle"));
 		NetworkPlayerNode alice = Car(play, "Alice", "Alice").GetPlayerNode();
-		play["Alice"].Run(() => play.Find<Network_ItemManager>("Alice").AddItem(Team.Red, MatchLevel.MissileItemID, false, alice));
+		play.AddItem("Alice", MatchLevel.MissileItemID);
 		play["Alice"].PressKey(KeyCode.Q);
 		play.Wait(1);
 		Assert.Contains("Kills:1;", alice.DEBUG_GetStats());
@@ -174,6 +178,13 @@ public class RacerTests
 		play.Wait(1.5f);
 		Assert.False(ShieldShown(play, "Alice") || ShieldShown(play, "Bob"));
 		Assert.NotNull(Hud(play, "Alice", "PilotHealth_Red"));
+		play.Find<RacerItem_Shield>("Alice").duration = 0.5f;
+		play.AddItem("Alice", MatchLevel.ShieldItemID);
+		play["Alice"].PressKey(KeyCode.Space);
+		play.Wait(0.1f);
+		Assert.True(ShieldShown(play, "Alice") && ShieldShown(play, "Bob"));
+		Assert.NotNull(Hud(play, "Alice", "PilotHealth_Shielded_Red"));
+		play.Wait(0.5f);
 		play["Alice"].Run(() => car.OnUsingChat());
 		play["Alice"].PressKey(KeyCode.K);
 		play.Wait(0.1f);

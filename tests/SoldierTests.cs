@@ -27,7 +27,8 @@ public class SoldierTests
 		Assert.Equal("weaponTexturesRed0", play.Screen("Alice").Single(d => d.Rect.y == 880).Image);
 		Assert.NotNull(play.Draw("Alice", "SoldierAmmoInfinite_Red"));
 
-		play["Alice"].Run(() => alice.SwitchToWeapon(NetworkFPSPlayerScript.Weapon.AssaultRifle));
+		play.AddItem("Alice", MatchLevel.AssaultRifleItemID);
+		play["Alice"].PressKey(KeyCode.Alpha1);
 		play.Wait(0.5f);
 		Assert.Contains("[Alice] sound switchWeaponSound", play.Log);
 		Assert.Equal(NetworkFPSPlayerScript.Weapon.Pistol, alice.GetCurrentWeaponEnum());
@@ -38,7 +39,8 @@ public class SoldierTests
 
 		play.Wait(3);
 		Assert.False(Soldier(play, "Bob", "Alice").GetComponent<FPSAnimationControllerScript>().myWeaponAnimScript.animation.IsPlaying("shoot"));
-		play["Alice"].Run(() => alice.ApplyDamageBoost(2, 10));
+		play.AddItem("Alice", MatchLevel.DamageBoostItemID);
+		play["Alice"].PressKey(KeyCode.Alpha1);
 		play["Alice"].Axes["Fire1"] = 1;
 		play.Wait(0.3f);
 		play["Alice"].Axes["Fire1"] = 0;
@@ -226,11 +228,16 @@ public class SoldierTests
 		Assert.Equal(3.5f, Turned(play, "Alice", alice), 2);
 		Assert.Equal(0, alice.cameraLocation.localEulerAngles.y);
 
-		play["Alice"].Run(() => alice.ApplySpeedBoost(2, 0.5f));
+		play.Find<FPSItem_SpeedBoost>("Alice").duration = play.Find<FPSItem_DamageBoost>("Alice").duration = 0.5f;
+		play.AddItem("Alice", MatchLevel.SpeedBoostItemID);
+		play.AddItem("Alice", MatchLevel.DamageBoostItemID);
+		play["Alice"].PressKey(KeyCode.Alpha1);
+		play.Wait(0.02f);
 		Assert.InRange(Walked(play, "Alice", alice, "Vertical", 1, 0.25f), 2.8f, 3.1f);
-		play["Alice"].Run(() => alice.ApplyDamageBoost(3, 0.5f));
+		play["Alice"].PressKey(KeyCode.Alpha2);
+		play.Wait(0.02f);
 		Network_Weapon pistol = alice.GetComponentInChildren<Network_Weapon>();
-		Assert.Equal(3, pistol.GetDamageMultiplier());
+		Assert.Equal(2, pistol.GetDamageMultiplier());
 		play.Wait(0.6f);
 		Assert.Contains("[Alice] sound endSpeedBoostSound", play.Log);
 		Assert.Contains("[Alice] sound endDamageBoostSound", play.Log);
@@ -299,7 +306,8 @@ public class SoldierTests
 			Assert.Equal(weapon, seenByBob.myWeaponAnimScript.myWeapon);
 		}
 		weapons[2].GetComponent<Network_Weapon>().ammo = 2;
-		play["Alice"].Run(() => alice.SwitchToWeapon(NetworkFPSPlayerScript.Weapon.RocketLauncher, true));
+		play.AddItem("Alice", MatchLevel.RocketLauncherItemID, true);
+		play["Alice"].PressKey(KeyCode.Alpha1);
 		play.Wait(0.04f);
 		Assert.Equal("10", play.Draw("Alice", "SoldierAmmoNormal_Red").Text);
 		play["Alice"].Run(() => alice.SwitchToWeapon(NetworkFPSPlayerScript.Weapon.RocketLauncher));
@@ -381,7 +389,8 @@ public class SoldierTests
 		Assert.False(carol.isPassenger);
 		Assert.Null(carol.transform.parent);
 
-		play["Alice"].Run(() => alice.ApplySpeedBoost(2, 1));
+		play.AddItem("Alice", MatchLevel.SpeedBoostItemID);
+		play["Alice"].PressKey(KeyCode.Alpha1);
 		play.Wait(0.5f);
 		Assert.True(car.GetComponent<CSharpCarScript>().GetCurrentSpeed() > 1);
 	}

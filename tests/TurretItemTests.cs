@@ -32,12 +32,6 @@ public class TurretItemTests
 		return done();
 	}
 
-	static void AddItem(Play play, string peer, Team team, int itemID)
-	{
-		Network_ItemManager items = play.Find<Network_ItemManager>(peer);
-		play[peer].Run(() => items.AddItem(team, itemID, false, items.AssociatedPlayer()));
-	}
-
 	[Fact]
 	public void J33_TheTurretItemRaisesTheNodesTurretWhichShootsARivalAndIsKilledByHim()
 	{
@@ -52,7 +46,7 @@ public class TurretItemTests
 			Assert.Equal(MatchLevel.HiddenPoint, turret.transform.position);
 		}
 
-		AddItem(play, "Alice", Team.Blue, MatchLevel.TurretItemID);
+		play.AddItem("Alice", MatchLevel.TurretItemID);
 		play.Wait(0.1f);
 		play["Alice"].PressKey(KeyCode.Alpha1);
 		play.Wait(0.2f);
@@ -101,32 +95,32 @@ public class TurretItemTests
 	public void J34_ARacersBoxItemsHotkeysKeysClicksAndTheDebugPanelFillAndEmptyTheTeamInventory()
 	{
 		Play play = new Play("Alice", "Bob");
+		GameHost.DebugItems = true;
 		play.Lobby("Red Racer", "Blue FPS");
+		GameHost.DebugItems = false;
 		play["Alice"].Axes["Vertical"] = 1;
 		play.Wait(3.4f);
 		play["Alice"].Axes["Vertical"] = 0;
 		foreach (string peer in Both)
 		{
-			Assert.Equal(MatchLevel.MissileItemID, RedItems(play, peer)[0].itemID);
+			Assert.Equal(MatchLevel.ShieldItemID, RedItems(play, peer)[0].itemID);
 			Assert.True(RedItems(play, peer)[0].isPremium);
 			Assert.Equal(MatchLevel.HiddenPoint, play.Find<RacerItemBox>(peer).transform.position);
 		}
-		Assert.NotNull(play.Screen("Alice").FirstOrDefault(d => d.Image == "missileItemIconPremium"));
-		Assert.Equal("Alice collected Item Missile", play.Draw("Alice", "messageBoardGUIStyle").Text);
+		Assert.NotNull(play.Screen("Alice").FirstOrDefault(d => d.Image == "shieldItemIconPremium"));
+		Assert.Equal("Alice collected Item Shield", play.Draw("Alice", "messageBoardGUIStyle").Text);
 		Assert.Null(play.Draw("Bob", "messageBoardGUIStyle"));
 
 		Network_DEBUGItemFunctions debug = play.Find<Network_DEBUGItemFunctions>("Alice");
-		debug.showDEBUGUI = true;
-		play.Wait(0.1f);
 		Assert.True(play["Alice"].Run(() => Screen.showCursor && !Screen.lockCursor));
 		ClickImage(play, "Alice", "turretItemIcon");
 		Assert.NotNull(play.Screen("Alice").FirstOrDefault(d => d.Image == "turretItemIconGray"));
 		play["Alice"].PressKey(KeyCode.Keypad2);
 		play.Wait(0.2f);
 		Assert.Contains("[Alice] sound itemUseFailSound", play.Log);
-		play["Alice"].PressKey(KeyCode.Q);
+		play["Alice"].PressKey(KeyCode.Space);
 		play.Wait(0.2f);
-		Assert.Contains("[Alice] sound missileFireSound", play.Log);
+		Assert.Equal("Alice used Item Shield", play.Draw("Alice", "messageBoardGUIStyle").Text);
 		foreach (string peer in Both)
 		{
 			Assert.Null(RedItems(play, peer)[0]);
@@ -238,7 +232,7 @@ public class TurretItemTests
 	{
 		play["Alice"].Click(633, 375);
 		play.Wait(0.5f);
-		AddItem(play, "Alice", Team.Blue, MatchLevel.TurretItemID);
+		play.AddItem("Alice", MatchLevel.TurretItemID);
 		play.Wait(0.1f);
 		play["Alice"].PressKey(KeyCode.Alpha1);
 		play.Wait(0.2f);
@@ -276,7 +270,7 @@ public class TurretItemTests
 		Network_TurretGun gun = play.Find<Network_TurretGun>("Alice");
 		Assert.Equal(7f, gun.GetDamagePerShot());
 
-		AddItem(play, "Alice", Team.Blue, MatchLevel.TurretItemID);
+		play.AddItem("Alice", MatchLevel.TurretItemID);
 		play.Wait(0.1f);
 		play["Alice"].PressKey(KeyCode.Alpha1);
 		play.Wait(0.2f);
