@@ -6,7 +6,7 @@ using UnityEngine;
 
 /// <summary>
 /// Plays the engine's part: one peer a player, the first hosting, stepped 50 times a game second,
-/// driven by the commands of host.md.
+/// driven by the commands README lists.
 /// </summary>
 public class GameHost
 {

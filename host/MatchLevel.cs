@@ -3,7 +3,7 @@ using UnityEngine;
 
 /// <summary>
 /// Level 2, the match. Red plays from z &lt; 0 towards +z, blue from z &gt; 0 towards -z; each thing
-/// stands on a straight line from a spawn point (host/LEVEL.md lists where).
+/// stands on a straight line from a spawn point (README lists where).
 /// </summary>
 public static partial class MatchLevel
 {

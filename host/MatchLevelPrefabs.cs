@@ -326,7 +326,7 @@ public static partial class MatchLevel
 
 		racer.AddComponent<CSharpCarScript>();
 		racer.AddComponent<Racer_DamageGiver>();
-		racer.AddComponent<Racer_ChargeCounter>().onDeliverSound = Sound("onDeliverSound");
+		racer.AddComponent<Racer_ChargeCounter>();
 		racer.AddComponent<Racer_LapCounter>();
 		racer.AddComponent<RacerAnimationControllerScript>();
 		racer.AddComponent<LockCursorScript>();
@@ -451,7 +451,6 @@ public static partial class MatchLevel
 		GameObject minimap = Obj("Minimap", hacker.transform, Vector3.zero);
 		minimap.transform.rotation = Quaternion.Euler(90, 0, 0);
 		Camera camera = minimap.AddComponent<Camera>();
-		camera.orthographic = true;
 		camera.orthographicSize = 120;
 		camera.rect = new Rect(0, 0, 0.99f, 0.8f);
 		MinimapGui map = minimap.AddComponent<MinimapGui>();

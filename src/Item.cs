@@ -27,11 +27,6 @@ public abstract class Item : MonoBehaviour
 	/// </summary>
 	public virtual bool CanBeUsedBy(NetworkPlayerNode node, bool isPremium)
 	{
-		if(node == null || node.playerScript == null)
-		{
-			return false;
-		}
-
 		return IsUseableBy(node.GetGameMode());
 	}
 

@@ -64,15 +64,6 @@ public class Network_Weapon : MonoBehaviour
 		}
 	}
 
-	void OnGUI()
-	{
-		if (localPlayer && displayGUI)
-		{
-			string ammoText = isInfiniteAmmo ? "Ammo: infinite" : "Ammo: " + bulletsLeft;
-			GUI.Label(new Rect(10, Screen.height - 30, 200, 20), ammoText);
-		}
-	}
-
 	public void SetNetworkPlayerNode(NetworkPlayerNode node)
 	{
 		playerNode = node;

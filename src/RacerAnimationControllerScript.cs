@@ -10,11 +10,7 @@ public class RacerAnimationControllerScript : MonoBehaviour
 
 	void Awake()
 	{
-		syncAnimation = GetComponent<NetworkSyncAnimation_Racer>();
-		if (syncAnimation == null)
-		{
-			syncAnimation = GetComponentInChildren<NetworkSyncAnimation_Racer>();
-		}
+		syncAnimation = GetComponentInChildren<NetworkSyncAnimation_Racer>();
 	}
 
 	/// <summary>
@@ -22,10 +18,6 @@ public class RacerAnimationControllerScript : MonoBehaviour
 	/// </summary>
 	public void PlayPassengerGun(bool hasPassenger)
 	{
-		if (syncAnimation == null)
-		{
-			return;
-		}
 		if (hasPassenger)
 		{
 			syncAnimation.SyncAnimation(NetworkSyncAnimation_Racer.AniStates.passengerGun.ToString());

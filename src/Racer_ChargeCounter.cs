@@ -6,8 +6,6 @@ using UnityEngine;
 /// </summary>
 public class Racer_ChargeCounter : MonoBehaviour
 {
-	public AudioClip onDeliverSound;
-
 	private int numCharges = 0;
 
 	public void PickupCharge()
@@ -34,10 +32,6 @@ public class Racer_ChargeCounter : MonoBehaviour
 		if (racerScript.localPlayer)
 		{
 			generator.ReceiveDamageFromRacer(racerScript.GetTeam(), numCharges, racerScript.GetLevel());
-			if (onDeliverSound)
-			{
-				AudioSource.PlayClipAtPoint(onDeliverSound, transform.position);
-			}
 		}
 		numCharges = 0;
 	}

@@ -21,7 +21,6 @@ namespace UnityEngine
 		public AnimationBlendMode blendMode;
 		public bool enabled;
 		public float time;
-		public readonly List<Transform> MixingTransforms = new List<Transform>();
 
 		public float length { get { return clip == null ? 0 : clip.length; } }
 
@@ -33,15 +32,6 @@ namespace UnityEngine
 
 		public void AddMixingTransform(Transform mix)
 		{
-			AddMixingTransform(mix, true);
-		}
-
-		public void AddMixingTransform(Transform mix, bool recursive)
-		{
-			if (!MixingTransforms.Contains(mix))
-			{
-				MixingTransforms.Add(mix);
-			}
 		}
 	}
 
@@ -51,8 +41,6 @@ namespace UnityEngine
 		public AnimationClip clip;
 		public WrapMode wrapMode;
 
-		public string Playing { get; private set; }
-
 		public AnimationState this[string name]
 		{
 			get { return States.Find(s => s.name == name); }
@@ -60,17 +48,12 @@ namespace UnityEngine
 
 		public void AddClip(AnimationClip clip, string newName)
 		{
-			RemoveClip(newName);
+			States.RemoveAll(s => s.name == newName);
 			States.Add(new AnimationState { name = newName, clip = clip, wrapMode = clip != null ? clip.wrapMode : wrapMode });
 			if (this.clip == null)
 			{
 				this.clip = clip;
 			}
-		}
-
-		public void RemoveClip(string clipName)
-		{
-			States.RemoveAll(s => s.name == clipName);
 		}
 
 		public bool IsPlaying(string name)
@@ -99,7 +82,6 @@ namespace UnityEngine
 			}
 			target.enabled = true;
 			target.weight = 1;
-			Playing = animation;
 			return true;
 		}
 
@@ -111,7 +93,6 @@ namespace UnityEngine
 		public void Stop()
 		{
 			States.ForEach(Halt);
-			Playing = null;
 		}
 
 		static void Halt(AnimationState s)

@@ -4,7 +4,6 @@ namespace UnityEngine
 	public class Camera : Behaviour
 	{
 		public Rect rect = new Rect(0, 0, 1, 1);
-		public bool orthographic = true;
 		public float orthographicSize = 5;
 
 		public Rect pixelRect

@@ -1,6 +1,5 @@
 // Stand-in for the game engine (UnityEngine): renderers, materials, textures, lights, render settings, projectors, text meshes and particle emitters; not the engine's code.
 using System.Collections.Generic;
-using System.Runtime.CompilerServices;
 
 namespace UnityEngine
 {
@@ -73,8 +72,9 @@ namespace UnityEngine
 
 	public class Renderer : Component
 	{
-		static readonly ConditionalWeakTable<Renderer, Material[]> instanced = new ConditionalWeakTable<Renderer, Material[]>();
-		Material[] shared = new Material[] { new Material() };
+		// A copy of a renderer shares its original's material until it first asks for it.
+		Material shared = new Material();
+		int materialOf;
 
 		public bool enabled { get; set; } = true;
 
@@ -82,37 +82,17 @@ namespace UnityEngine
 		{
 			get
 			{
-				Material[] m = materials;
-				return m.Length > 0 ? m[0] : null;
-			}
-			set
-			{
-				shared = new Material[] { value };
-				instanced.AddOrUpdate(this, shared);
-			}
-		}
-
-		public Material[] materials
-		{
-			get
-			{
-				Material[] mine;
-				if (!instanced.TryGetValue(this, out mine) || mine != shared)
+				if (materialOf != instanceId)
 				{
-					Material[] copies = new Material[shared.Length];
-					for (int i = 0; i < shared.Length; i++)
-					{
-						copies[i] = shared[i] == null ? null : new Material(shared[i]);
-					}
-					shared = copies;
-					instanced.AddOrUpdate(this, shared);
+					shared = new Material(shared);
+					materialOf = instanceId;
 				}
-				return (Material[])shared.Clone();
+				return shared;
 			}
 			set
 			{
-				shared = (Material[])value.Clone();
-				instanced.AddOrUpdate(this, shared);
+				shared = value;
+				materialOf = instanceId;
 			}
 		}
 	}
