@@ -140,14 +140,7 @@ public static partial class MatchLevel
 		NetworkFlyUpText.centerMessageCharacterDimensions = new Vector2(16, 32);
 
 		GameObject items = Obj("Items", general.transform, Vector3.zero);
-		RacerItem_Missile missile = Obj("Item_Missile", items.transform, Vector3.zero).AddComponent<RacerItem_Missile>();
-		missile.itemID = MissileItemID;
-		missile.itemName = "Missile";
-		missile.weightedProbability = 1;
-		missile.itemIcon = Tex("missileItemIcon", 48, 48);
-		missile.itemIconPremium = Tex("missileItemIconPremium", 48, 48);
-		missile.itemIconGray = Tex("missileItemIconGray", 48, 48);
-		missile.itemIconPremiumGray = Tex("missileItemIconPremiumGray", 48, 48);
+		ItemOf<RacerItem_Missile>(items.transform, MissileItemID, "Missile", "missile");
 		ItemOf<PuzzleItem_Turret>(items.transform, TurretItemID, "Turret", "turret");
 		ItemOf<FPSItem_DamageBoost>(items.transform, DamageBoostItemID, "Damage Boost", "damageBoost");
 		ItemOf<RacerItem_Boost>(items.transform, BoostItemID, "Boost", "boost");
