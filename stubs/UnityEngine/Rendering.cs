@@ -89,11 +89,6 @@ namespace UnityEngine
 				}
 				return shared;
 			}
-			set
-			{
-				shared = value;
-				materialOf = instanceId;
-			}
 		}
 	}
 
