@@ -232,8 +232,8 @@ public class Bejeweled : GuiManager {
 
 		for (int row = jewelBoard.GetRowCount(); row >= 0; row--) {
 			for (int col = 0; col <= jewelBoard.GetColCount(); col++) {
-				Jewel jewel = jewelBoard.GetJewel(row, col);
-				jewel.Scale(0, jewelSize+4, jewelSize+4, 0, 0);
+				Jewel jewel = jewelBoard.GetJewel(col, row);
+				jewel.Scale(animTime, jewelSize+4, jewelSize+4, 0, 0);
 			}
 			
 			yield return new WaitForSeconds(0.01f);
@@ -471,7 +471,7 @@ public class Bejeweled : GuiManager {
 		
 		for (int row = jewelBoard.GetRowCount(); row >= 0; row--) {
 			for (int col = 0; col <= jewelBoard.GetColCount(); col++) {
-				Jewel jewel = jewelBoard.GetJewel(row, col);
+				Jewel jewel = jewelBoard.GetJewel(col, row);
 				jewel.Shift(animTime, jewel.GetPosX(), jewel.GetPosY(), jewel.GetPosX(), -100);
 			}
 		}

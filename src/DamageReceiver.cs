@@ -19,6 +19,7 @@ public class DamageReceiver : DamageReceiverComponent {
 	
 	//player combat variables
 	private bool invincible = false;
+	private int runningShields = 0;
 	public float invicibilityDurationAfterDeath = 3.0f;
 	public float multiplierForSelfDamage = 0.25f;
 	private int smokingCarHealth; 
@@ -85,18 +86,19 @@ public class DamageReceiver : DamageReceiverComponent {
 	}
 	
 	/// <summary>
-	/// Overlapping shields each start a coroutine, and the first one to end clears invincible even
-	/// while a longer shield is still running.
+	/// Overlapping shields each start a coroutine, and only the last one to end clears invincible.
 	/// </summary>
 	[RPC]
 	void StartInvincibility(float duration) {
 		print("Start Invincibility, duration: " + duration);
 		invincible = true;
+		runningShields++;
 		StartCoroutine(BeInvincible(duration));
 	}
 	
 	IEnumerator BeInvincible(float duration) {
 		yield return new WaitForSeconds(duration);
+		if (--runningShields > 0) yield break;
 		invincible = false;
 		print("shield depleted");
 		

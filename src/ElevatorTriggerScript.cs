@@ -66,10 +66,10 @@ public class ElevatorTriggerScript : MonoBehaviour
     public void OnTriggerExit(Collider collider)
     {
         //dettach the player.
-        fpsPlayerScript = player.GetComponent<NetworkFPSPlayerScript>();
+        fpsPlayerScript = collider.gameObject.GetComponent<NetworkFPSPlayerScript>();
         if(fpsPlayerScript != null && fpsPlayerScript.localPlayer)
         {
-            player.transform.parent = savedPlayerParent;
+            fpsPlayerScript.transform.parent = savedPlayerParent;
             fpsPlayerScript.OnElevator(false);
         }
     }

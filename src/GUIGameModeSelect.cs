@@ -172,12 +172,13 @@ public class GUIGameModeSelect : MonoBehaviour
     }
 
     /// <summary>
-    /// Broadcasts the local player's current team and mode only when its node already holds a
-    /// non-None value; the values sent come from currentTeam and currentGameMode, not from the
-    /// node.
+    /// Sets the local player's team and mode to None, and broadcasts them only when its node
+    /// still holds a non-None value.
     /// </summary>
     public void ResetTeamAndModeToNone()
     {
+        currentTeam = Team.None;
+        currentGameMode = GameMode.None;
         NetworkPlayerNode theNode = playerConnectionInfo.GetNetworkPlayerNode(Network.player);
 
         if (theNode != null)

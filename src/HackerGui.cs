@@ -213,11 +213,11 @@ public class HackerGui : GuiManager {
 		// damage overlay
 		
 		//Begin Health Damage Stuff
-		if(healthTimer>0)
+		if(healthTimer>0 && Event.current.type == EventType.Repaint)
 			healthTimer+=Time.deltaTime;
 		
-		// OnBeingShot sets the timer to a small positive value to start it; it then counts up each
-		// frame and drops back to 0 once it passes healthDamageGUI_duration.
+		// OnBeingShot sets the timer to a small positive value to start it; it then counts up once
+		// a frame, on the repaint, and drops back to 0 once it passes healthDamageGUI_duration.
 		if(healthTimer>0 && healthTimer<healthDamageGUI_duration)
 		{
 			Rect healthOvRect = new Rect(0,0,GUIGlobals.nativeHorizontalResolution, GUIGlobals.nativeVerticalResolution);

@@ -448,7 +448,7 @@ public class MinimapGui : GuiManager
 					UnityEngine.GUI.Label(turretRect, hackerTurretCurrentIcon);
 					UnityEngine.GUIUtility.RotateAroundPivot(-turretRotation, rotationPivot);
 
-					UnityEngine.Rect turretRangeRect = new UnityEngine.Rect(positionOnMapX_2 - (120), positionOnMapY_2 - (120), 256, 256);
+					UnityEngine.Rect turretRangeRect = new UnityEngine.Rect(positionOnMapX_2 - (128), positionOnMapY_2 - (128), 256, 256);
 					UnityEngine.GUI.Label(turretRangeRect, HackerTurretRangeIcon);
 				}
 

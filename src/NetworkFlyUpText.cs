@@ -197,7 +197,7 @@ public class NetworkFlyUpText : MonoBehaviour {
 	}
 	
 	public void RequestFlyUpText(string text, Color textColor, bool localOnly){
-		RequestFlyUpText(text, textColor, flyUpTextStartLocation, flyUpTextEndLocation, FlyUpTextMode.All);
+		RequestFlyUpText(text, textColor, flyUpTextStartLocation, flyUpTextEndLocation, localOnly ? FlyUpTextMode.Self : FlyUpTextMode.All);
 	}
 	
 	//gets called on every other client because the sender already has the text

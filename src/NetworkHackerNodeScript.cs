@@ -580,6 +580,11 @@ public class NetworkHackerNodeScript : MonoBehaviour {
 						print("ERROR: Logic error");
 					}
 				}
+				// the contest's shield gives way to the new owner's beam, unless a stop-time shield is up
+				if(!isShielded)
+				{
+					RPCDeactivateShield();
+				}
 			}
 		}
 		
@@ -752,7 +757,7 @@ public class NetworkHackerNodeScript : MonoBehaviour {
 				
 				// The emitter runs for one second per burst. Hits arriving during that second do
 				// not schedule another stop.
-				if(myExplosionEmitter.emit==false)
+				if(myExplosionEmitter != null && myExplosionEmitter.emit==false)
 				{
 					myExplosionEmitter.emit=true;
 					Invoke("DestroyExplosion", 1);
@@ -849,10 +854,10 @@ public class NetworkHackerNodeScript : MonoBehaviour {
 	private void RPCActivateShield()
 	{
 		isShielded = true;
-		redLightbeam.renderer.enabled = false;
-		blueLightbeam.renderer.enabled = false;
-		shieldLightbeam.renderer.enabled = true;
-		shield.renderer.enabled = true;
+		if(redLightbeam != null) redLightbeam.renderer.enabled = false;
+		if(blueLightbeam != null) blueLightbeam.renderer.enabled = false;
+		if(shieldLightbeam != null) shieldLightbeam.renderer.enabled = true;
+		if(shield != null) shield.renderer.enabled = true;
 	}
 
 	[RPC]
@@ -864,25 +869,25 @@ public class NetworkHackerNodeScript : MonoBehaviour {
 		if(!isHackerFighting)
 		{
 			// set shield
-			shieldLightbeam.renderer.enabled = false;
-			shield.renderer.enabled = false;
+			if(shieldLightbeam != null) shieldLightbeam.renderer.enabled = false;
+			if(shield != null) shield.renderer.enabled = false;
 		}
 		
 		// set proper beam back 
 		if(GetCurrentTeam() == Team.Blue)
 		{
-			redLightbeam.renderer.enabled = false;
-			blueLightbeam.renderer.enabled = true;
+			if(redLightbeam != null) redLightbeam.renderer.enabled = false;
+			if(blueLightbeam != null) blueLightbeam.renderer.enabled = true;
 		}
 		else if(GetCurrentTeam() == Team.Red)
 		{
-			redLightbeam.renderer.enabled = true;
-			blueLightbeam.renderer.enabled = false;
+			if(redLightbeam != null) redLightbeam.renderer.enabled = true;
+			if(blueLightbeam != null) blueLightbeam.renderer.enabled = false;
 		}
 		else
 		{
-			redLightbeam.renderer.enabled = false;
-			blueLightbeam.renderer.enabled = false;
+			if(redLightbeam != null) redLightbeam.renderer.enabled = false;
+			if(blueLightbeam != null) blueLightbeam.renderer.enabled = false;
 		}
 	}
 	

@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Collections;
 using System.Collections.Generic;
 
 public class NetworkPuzzlePlayerScript : NetworkPlayerScript
@@ -168,15 +169,15 @@ public class NetworkPuzzlePlayerScript : NetworkPlayerScript
 	
 	public void PopulateHackerNodes()
 	{
-		// Every tagged node needs a NetworkHackerNodeScript and an id of its own, or Add throws on
-		// a duplicate id.
+		// Every tagged node needs a NetworkHackerNodeScript and an id of its own. A rebuilt list
+		// keeps the lockout counters of the nodes already known.
 		hackerNodes = GameObject.FindGameObjectsWithTag("HackerNode");
-		nodeLockoutTimes = new Dictionary<int, int>();
+		if( nodeLockoutTimes == null ) nodeLockoutTimes = new Dictionary<int, int>();
 		
 		foreach(GameObject hackerNode in hackerNodes)
 		{
 			int hackerNodeId = hackerNode.GetComponent<NetworkHackerNodeScript>().NodeId;		
-			nodeLockoutTimes.Add( hackerNodeId, 0);
+			if( !nodeLockoutTimes.ContainsKey( hackerNodeId ) ) nodeLockoutTimes.Add( hackerNodeId, 0);
 		} 		
 	}
 	
@@ -683,7 +684,7 @@ public class NetworkPuzzlePlayerScript : NetworkPlayerScript
 	[RPC]void RPCSetCurrentNodeWithId( int _nodeId )
 	{
 		// The node list is rebuilt first, so the id can be resolved on peers whose list was filled
-		// before the nodes existed. This also resets every lockout counter to 0.
+		// before the nodes existed.
 		PopulateHackerNodes();
 		foreach( GameObject hackerNode in hackerNodes )
 		{
@@ -898,15 +899,15 @@ public class NetworkPuzzlePlayerScript : NetworkPlayerScript
 		}
 	}
 	
-	void RestartTimeHelper()
+	IEnumerator RestartTimeHelper( float duration, NetworkHackerNodeScript shieldedNodeScript )
 	{
-		// Uses currentNodeScript at the moment the timer fires, which may not be the node the
-		// shield was raised on.
+		// Ends the shield on the node it was raised on, even after the player has left it.
+		yield return new WaitForSeconds( duration );
 		timeStopped = false;
-		currentNodeScript.DecreaseShieldCount();
+		shieldedNodeScript.DecreaseShieldCount();
 		
-		if( currentNodeScript.GetShieldCount() == 0 )
-			currentNodeScript.DeactivateShield();
+		if( shieldedNodeScript.GetShieldCount() == 0 )
+			shieldedNodeScript.DeactivateShield();
 	}
 	
 	/// <summary>
@@ -920,7 +921,7 @@ public class NetworkPuzzlePlayerScript : NetworkPlayerScript
 		currentNodeScript.ActivateShield();
 		currentNodeScript.IncreaseShieldCount();
 		
-		Invoke("RestartTimeHelper", duration);
+		StartCoroutine( RestartTimeHelper( duration, currentNodeScript ) );
 	}
 	
 	public override string GetPlayerNamePlateData()

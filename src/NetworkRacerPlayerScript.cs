@@ -314,7 +314,8 @@ public class NetworkRacerPlayerScript : NetworkPlayerScript, ICanBeTurretTargete
 	private void OnRespawnComplete() {
 		
 		ApplyShield(respawnShieldDuration);
-		OnNotUsingChat();
+		if (localPlayer)
+			OnNotUsingChat();
 	}
 	
 	public override void OnDeath(DamageReceiverComponent.DamageInfo damageInfo) {		

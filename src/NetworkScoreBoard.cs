@@ -191,9 +191,10 @@ public class NetworkScoreBoard : MonoBehaviour {
 			//DRAW ENERGY BARS
 			Rect _blueEnergyBarRec = new Rect(blueEnergyBarPos.x,blueEnergyBarPos.y,energyBarMaxWidth,blueTeamEnergyBar.GetHeight());
 			GUI.Label(_blueEnergyBarRec,"",blueGuiStyle);
-			// Advances the red bar's scale animation by this frame's time; only the red bar
-			// animates.
-			redTeamEnergyBar.Update(0, 0, false, Time.deltaTime);
+			// Advances the red bar's scale animation by this frame's time, once a frame on the
+			// repaint; only the red bar animates.
+			if(Event.current.type == EventType.Repaint)
+				redTeamEnergyBar.Update(0, 0, false, Time.deltaTime);
 			Rect _redEnergyBarRec = new Rect(redEnergyBarPos.x,redEnergyBarPos.y,redTeamEnergyBar.GetWidth(),redTeamEnergyBar.GetHeight());
 			GUI.Label(_redEnergyBarRec,"",redGuiStyle);
 		
@@ -393,11 +394,13 @@ public class NetworkScoreBoard : MonoBehaviour {
 	
 	/// <summary>
 	/// Receives absolute scores from the peer that scored. The game-over check runs here too, so
-	/// every peer reaches OnGameFinished.
+	/// every peer reaches OnGameFinished, once: updates after the finish are ignored.
 	/// </summary>
 	[RPC]
 	void RPCUpdatePointScore(int redTeamPts, int blueTeamPts)
 	{
+		if(gameOver)
+			return;
 		redTeamScore = redTeamPts;
 		blueTeamScore = blueTeamPts;
 		Team winningTeam = Team.None;

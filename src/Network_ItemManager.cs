@@ -277,10 +277,10 @@ public class Network_ItemManager : MonoBehaviour {
 			}
 	}
 	
-	private void FixedUpdate()
+	private void Update()
 	{
 		
-		for(int i = 0; i <10; i++)
+		for(int i = 0; i <10 && i < numItems; i++)
 		{
 			//add one because of the input keycode offset
 			int j = i+1;

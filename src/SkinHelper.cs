@@ -96,14 +96,18 @@ public class SkinHelper : MonoBehaviour {
 		// Only the first reference match is removed.
 		for (int i=index+1; i<skin.customStyles.Length; ++i)
 			skin.customStyles[i-1] = skin.customStyles[i];
-		Array.Resize(ref skin.customStyles, skin.customStyles.Length-1);
+		GUIStyle[] styles = skin.customStyles;
+		Array.Resize(ref styles, styles.Length-1);
+		skin.customStyles = styles;
 	}
 	
 	private void DuplicateStyle(GUIStyle style)
 	{
 		// Appends at the end; the copy is a new GUIStyle, so editing it leaves the source
 		// unchanged.
-		Array.Resize(ref skin.customStyles, skin.customStyles.Length+1);
+		GUIStyle[] styles = skin.customStyles;
+		Array.Resize(ref styles, styles.Length+1);
+		skin.customStyles = styles;
 		skin.customStyles[skin.customStyles.Length-1] = 
 			new GUIStyle(style) {name = style.name+" Copy"};
 	}

@@ -249,6 +249,10 @@ public class HackerTests
 		Assert.Equal("30", Legend(play, "Alice", 343).Text);
 		LogIn(play, "Alice");
 		Assert.Equal(HackerStateEnum.LoggedOut, alice.GetState());
+		play["Alice"].Run(() => Node(play, "Alice", 2).UnlockForTeam(Team.Red));
+		LogIn(play, "Alice", Node2Y);
+		Assert.Equal(HackerStateEnum.Harvesting, alice.GetState());
+		Assert.InRange(alice.GetLockoutCounterValue(1), 26, 29);
 
 		bob.LevelingLength = 1;
 		LogIn(play, "Bob");
@@ -361,9 +365,12 @@ public class HackerTests
 		play.Wait(1);
 		Assert.True(!Shown(node, "shield") && Shown(node, "redLightbeam"));
 
+		play["Alice"].Run(() => alice.ApplyStopTimeItem(0.5f));
 		play.Click("Alice", "LogoutButtonNormalStyle");
 		Assert.Equal(Team.None, node.GetCurrentTeam());
 		Assert.False(turret.IsActive() || Shown(node, "redLightbeam"));
+		play.Wait(0.5f);
+		Assert.Equal(0, node.GetShieldCount());
 
 		foreach (string peer in new[] { "Alice", "Bob", "Carol" })
 		{
@@ -470,6 +477,7 @@ public class HackerTests
 		play["Bob"].Run(() => bob.Logout());
 		play.Wait(0.1f);
 		Assert.False(Node(play, "Alice", 1).GetIsHackerFighting());
+		Assert.True(!Shown(Node(play, "Alice", 1), "shield") && Shown(Node(play, "Alice", 1), "redLightbeam"));
 		Assert.Equal(HackerStateEnum.Harvesting, alice.GetState());
 		Assert.Equal(9, alice.GetLevel());
 	}

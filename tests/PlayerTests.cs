@@ -102,8 +102,11 @@ public class PlayerTests
 			messages.RequestFlyUpText("up", Color.green, messages.flyUpTextStartLocation, messages.flyUpTextEndLocation, NetworkFlyUpText.FlyUpTextMode.Others);
 			messages.RequestMessageBarText("bar", Color.white, NetworkFlyUpText.MessageType.ItemUseEvent, NetworkFlyUpText.FlyUpTextMode.Self);
 			messages.RequestCenterMessageText("centre", Color.white, NetworkFlyUpText.MessageType.ItemUseEvent, NetworkFlyUpText.FlyUpTextMode.All);
+			messages.RequestFlyUpText("own", Color.green, true);
 		});
 		play.Wait(0.5f);
+		Assert.NotNull(Text(play, "Alice", "own"));
+		Assert.Null(Text(play, "Bob", "own"));
 		Assert.Null(Text(play, "Alice", "up"));
 		float y = Text(play, "Bob", "up").Rect.y;
 		Assert.NotNull(Text(play, "Alice", "bar"));
@@ -182,7 +185,11 @@ public class PlayerTests
 		play.Wait(0.1f);
 		Assert.Equal(150, copy.maxHealth);
 		Assert.Equal(150, copy.GetHealth());
+		play["Alice"].Run(() => hp.ApplyInvincibilityShield(1.5f));
 		play.Wait(1);
+		play["Alice"].Run(() => hp.ReceiveDamage(new DamageReceiverComponent.DamageInfo(500, null)));
+		Assert.Equal(150, hp.GetHealth());
+		play.Wait(0.6f);
 		play["Alice"].Run(() => hp.ReceiveDamage(new DamageReceiverComponent.DamageInfo(500, null)));
 		Assert.Equal(0, hp.GetHealth());
 	}

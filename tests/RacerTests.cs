@@ -147,6 +147,7 @@ public class RacerTests
 		NetworkRacerPlayerScript car = Car(play, "Alice", "Alice");
 		Assert.True(ShieldShown(play, "Alice") && ShieldShown(play, "Bob"));
 		Assert.NotNull(Hud(play, "Alice", "PilotHealth_Shielded_Red"));
+		Assert.False(Car(play, "Bob", "Alice").GetComponent<CSharpCarScript>().enabled);
 		foreach (string peer in new[] { "Alice", "Bob" })
 		{
 			Transform remote = Car(play, peer, "Alice").transform;

@@ -202,14 +202,18 @@ public class SoldierTests
 	public void J20_ElevatorJumpPadSensitivityBoostsAndChat()
 	{
 		Play play = new Play("Alice", "Bob");
-		play.Lobby("Red FPS", "Blue FPS");
+		play.Lobby("Red FPS", "Red FPS");
 		NetworkFPSPlayerScript alice = Soldier(play, "Alice", "Alice");
 		play["Alice"].Axes["Horizontal"] = -1;
-		play.Wait(1);
+		play.Wait(0.1f);
+		play["Bob"].Axes["Horizontal"] = -1;
+		play.Wait(0.9f);
 		play["Alice"].Axes["Horizontal"] = 0;
 		Assert.Equal("Elevator", alice.transform.parent.name);
 		Assert.True(Soldier(play, "Bob", "Alice").onElevator);
-		play.Wait(0.75f);
+		play.Wait(0.1f);
+		play["Bob"].Axes["Horizontal"] = 0;
+		play.Wait(0.65f);
 		Assert.Equal(2, alice.transform.position.y, 0.1);
 		play.Wait(1.5f);
 		Assert.Equal(0, alice.transform.position.y, 0.1);
@@ -218,6 +222,7 @@ public class SoldierTests
 		play.Wait(1.5f);
 		play["Alice"].Axes["Horizontal"] = 0;
 		Assert.Contains("[Alice] sound launchSound", play.Log);
+		Assert.True(alice.transform.parent == null && !alice.onElevator);
 		Assert.True(alice.transform.position.y > 4 && alice.transform.position.z > -26);
 		play.Wait(1.5f);
 		Assert.Equal(0, alice.transform.position.y, 0.1);

@@ -1,4 +1,4 @@
-// Stand-in for the game engine (UnityEngine): small engine enums (keys, wrap and blend modes, message options, spaces); not the engine's code.
+// Stand-in for the game engine (UnityEngine): small engine enums (keys, GUI events, wrap and blend modes, message options, spaces); not the engine's code.
 namespace UnityEngine
 {
 	public enum KeyCode
@@ -106,6 +106,13 @@ namespace UnityEngine
 		Mouse0 = 323,
 		Mouse1 = 324,
 		Mouse2 = 325
+	}
+
+	public enum EventType
+	{
+		MouseDown = 0,
+		Repaint = 7,
+		Layout = 8
 	}
 
 	public enum WrapMode

@@ -153,6 +153,13 @@ namespace UnityEngine
 		}
 	}
 
+	/// <summary>The event of the GUI pass running now: a step's first pass repaints; a click adds a MouseDown and a Layout pass.</summary>
+	public class Event
+	{
+		public static readonly Event current = new Event();
+		public EventType type = EventType.Repaint;
+	}
+
 	public class GUIContent
 	{
 		public string text = "";

@@ -51,7 +51,7 @@ namespace UnityEngine
 		public GUIStyle label = new GUIStyle { name = "label" };
 		public GUIStyle button = new GUIStyle { name = "button" };
 		public GUIStyle textArea = new GUIStyle { name = "textarea" };
-		public GUIStyle[] customStyles = new GUIStyle[0];
+		public GUIStyle[] customStyles { get; set; } = new GUIStyle[0];
 
 		public GUIStyle FindStyle(string styleName)
 		{

@@ -66,7 +66,7 @@ namespace UnityEngine
 
 		partial void GuiStep()
 		{
-			GuiPass(-1);
+			GuiPass(-1, EventType.Repaint);
 			if (PendingClick == null)
 				return;
 			Vector2 p = PendingClick.Value;
@@ -76,13 +76,14 @@ namespace UnityEngine
 					target = d;
 			if (target != null)
 			{
-				GuiPass(target.ButtonIndex);
-				GuiPass(-1);
+				GuiPass(target.ButtonIndex, EventType.MouseDown);
+				GuiPass(-1, EventType.Layout);
 			}
 		}
 
-		void GuiPass(int clickedButton)
+		void GuiPass(int clickedButton, EventType type)
 		{
+			Event.current.type = type;
 			ScreenDraws.Clear();
 			List<MonoBehaviour> scripts = new List<MonoBehaviour>(ActiveScripts);
 			GUI.ButtonCount = 0;
